@@ -1,6 +1,11 @@
 using UnityEngine;
 
 /// <summary>
+/// Signature for whoever opened the achievement list, called when the list is closed.
+/// </summary>
+public delegate void DialogDone();
+
+/// <summary>
 /// Pop-up for achievement messages that also opens the achievement list and reports when that list
 /// is closed.
 /// </summary>

@@ -105,7 +105,7 @@ public class BlasterCone : MonoBehaviour
             // When following a transform, direction comes from the parent's forward, not the dir
             // given to Shoot.
             m_dir = StartBone.transform.parent.forward;
-            StartBone.rotation.SetLookRotation(m_dir);
+            StartBone.rotation = Quaternion.LookRotation(m_dir);
             StartBone.transform.position = m_startTransform.position + m_dir * shrink;
 
             m_start = m_startTransform.position;

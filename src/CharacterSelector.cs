@@ -120,7 +120,7 @@ public class CharacterSelector : MonoBehaviour
 			m_VectorSegment.SetActive( active );
 		}
 		
-		if( m_MovementStyle == PlayerPawn.eMoveStyle.SIMPLE )
+		if( m_MovementStyle == PlayerPawn.eMoveStyle.SEGMENT )
 		{
 			m_VectorHead.SetActive(active);
 		}

@@ -247,7 +247,7 @@ public class Enemy : Pawn
 		{
 			int numeral = Mathf.Min(damage, 10);
 			string hitSprite = "UI/hit"+numeral;
-			HitSprite hit = HitSprite.Create(hitSprite, transform.position + new Vector3(0, collider.bounds.extents.y * 2, 0));
+			GameObject hit = HitSprite.Create(hitSprite, transform.position + new Vector3(0, collider.bounds.extents.y * 2, 0));
 		}
 		base.DoDamage(amount, element);
 		if( m_ai != null ) m_ai.Damage( amount );

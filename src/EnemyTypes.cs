@@ -73,7 +73,7 @@ public class EnemyTypes : MonoBehaviour
 		// Add Brainling lowest weight for first room.
 		if( room == 0 ) {
 			switch( level ) {
-			case Pawn.ePawnElement.CORE:
+			case Pawn.ePawnElement.NONE:
 				AddOption( WorldObject.eWorldObj.OBJ_BRAINLING, 6 );
 				break;
 			case Pawn.ePawnElement.FIRE:
@@ -92,7 +92,7 @@ public class EnemyTypes : MonoBehaviour
 		}
 		else {
 			switch( level ) {
-			case Pawn.ePawnElement.CORE:
+			case Pawn.ePawnElement.NONE:
 				AddOption( WorldObject.eWorldObj.OBJ_BRAINLING, 6 );
 				break;
 			case Pawn.ePawnElement.FIRE:
@@ -115,7 +115,7 @@ public class EnemyTypes : MonoBehaviour
 			// Once a new type appeared in this room, only types already met stay in the pool.
 			if( (bNewEnemyIntroduced == false) || bBrainmando ) {
 				switch( level ) {
-				case Pawn.ePawnElement.CORE:
+				case Pawn.ePawnElement.NONE:
 					AddOption( WorldObject.eWorldObj.OBJ_BRAINMANDO, 2 );
 					break;
 				case Pawn.ePawnElement.FIRE:
@@ -202,7 +202,7 @@ public class EnemyTypes : MonoBehaviour
 	}
 	
 	public static WorldObject.eWorldObj GetBoss() {
-		if( Theme.Instance.GetLevelElement() == Pawn.ePawnElement.CORE ) {
+		if( Theme.Instance.GetLevelElement() == Pawn.ePawnElement.NONE ) {
 			return WorldObject.eWorldObj.OBJ_MEGALING;
 		}
 		else if( Theme.Instance.GetLevelElement() == Pawn.ePawnElement.ROBOT ) {

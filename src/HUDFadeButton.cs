@@ -1,6 +1,11 @@
 using UnityEngine;
 
 /// <summary>
+/// Signature for fade watchers: the button's new alpha.
+/// </summary>
+public delegate void WatchAlpha(float alpha);
+
+/// <summary>
 /// On-screen button that fades between full alpha and a dimmed 0.4. It never goes fully invisible,
 /// and it reports alpha changes to watchers.
 /// </summary>

@@ -3,6 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
+/// Signature for listeners of the heart count; they read what they need from the Hearts given.
+/// </summary>
+public delegate void OnMaxHeartsChanged(Hearts hearts);
+
+/// <summary>
 /// Represents hearts for the players max health. 
 /// </summary>
 public class Hearts : MonoBehaviour {

@@ -7,75 +7,6 @@ using System;
 /// </summary>
 public delegate void OnInventoryChanged();
 
-/// <summary>
-/// Per-item counter kept by Inventory; the count is not clamped and can go negative if Dec is
-/// called past zero.
-/// </summary>
-class InvItem
-{
-    public Inventory.eInvItem Item;
-    private int Count;
-    public Inventory.eInvType InvType;
-    private int m_Id;
-
-    /// <summary>
-    /// Returns itself so it can be built inline inside the dictionary initializer.
-    /// </summary>
-    public InvItem Init(Inventory.eInvItem item, Inventory.eInvType invType)
-    {
-        Item = item;
-        Count = 0;
-        InvType = invType;
-        // The world-object id is resolved once here and cached for GetId.
-        m_Id = WorldObject.ItemToWorldObj(Item);
-        return this;
-    }
-
-    public void Reset()
-    {
-        Count = 0;
-    }
-
-    public void Inc()
-    {
-        ++Count;
-    }
-
-    public void Dec()
-    {
-        --Count;
-    }
-
-    public int GetCount()
-    {
-        return Count;
-    }
-
-    public Inventory.eInvType GetInvType()
-    {
-        return InvType;
-    }
-
-    public int GetId()
-    {
-        return m_Id;
-    }
-
-    public UnityEngine.Object  CreateItem()
-    {
-        return WorldObject.Create(ItemToObj(Item));
-    }
-
-    /// <summary>
-    /// Relies on eInvItem values matching eWorldObj values one for one; renumbering either enum
-    /// breaks item creation.
-    /// </summary>
-    private WorldObject.eWorldObj ItemToObj(Inventory.eInvItem item)
-    {
-        return (WorldObject.eWorldObj)item;
-    }
-}
-
 public class Inventory : NUSingleton<Inventory>
 {
     /// <summary>
@@ -209,7 +140,7 @@ public class Inventory : NUSingleton<Inventory>
 	}
 
     /// <summary>
-    /// Does not check the current count, so removing more than is held leaves a negative count.
+    /// Does not check the current count; removing more than is held stops the count at zero.
     /// </summary>
     public void RemoveItem(eInvItem item, int count)
     {

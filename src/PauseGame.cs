@@ -84,6 +84,7 @@ public class PauseGame : MonoBehaviour
             previousTimeScale = Time.timeScale;
         }
         Time.timeScale = 0;
+        Globals.SetPaused(true);
     }
 
     /// <summary>
@@ -96,6 +97,7 @@ public class PauseGame : MonoBehaviour
             previousTimeScale = 1;
         }
         Time.timeScale = previousTimeScale;
+        Globals.SetPaused(false);
     }
 
     /// <summary>
@@ -150,7 +152,6 @@ public class PauseGame : MonoBehaviour
         if (panel == null)
             yield break;
 
-        panel.alpha = 0;
         while (panel.alpha > 0.0f)
         {
             panel.alpha -= RealTime.deltaTime * 1.5f;

@@ -1,6 +1,16 @@
 using UnityEngine;
 using System.Collections;
 
+/// <summary>
+/// Signature for book listeners: the active book's time left, 0 when it ends.
+/// </summary>
+public delegate void OnBookChanged(float timer);
+
+/// <summary>
+/// Signature for weapon listeners: the weapon being equipped, sent before it is attached.
+/// </summary>
+public delegate void OnWeaponChanged(Weapon.eWeapon weapon);
+
 public class PlayerPawn : Pawn
 {
 	private const eMoveAngle m_MovementAngle = eMoveAngle.FREE;

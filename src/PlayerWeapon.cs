@@ -76,6 +76,7 @@ public class PlayerWeapon : Weapon
 		NUSingletonMonoBehaviour<HUD>.Instance.ConvertAndSetEnergy(m_energyLevel, m_currentEnergy);
 		
 		PlayerPrefs.SetInt(GetName()+"_energy",(int)m_currentEnergy);
+		PlayerPrefs.SetInt(GetName()+"_level",m_energyLevel);
 	}
 	
 	public override void AddMaxEnergy(int level)

@@ -183,7 +183,6 @@ public class SoundManager : NUSingletonMonoBehaviour<SoundManager>
 			if ( si.path == soundPath )
 			{
 				si.source.Stop();
-				m_channels.Remove( si );
 				break;
 			}
 		}

@@ -33,7 +33,7 @@ public class TreasureChest : WorldObject
 	/// </summary>
 	bool AlreadyExists(Pickup.ePickupItem inv)
 	{
-		if (NUSingleton<Inventory>.Instance.HasItem((Inventory.eInvItem)inv) || m_player.GetWeapon().GetWorldObjectType() == (WorldObject.eWorldObject)inv)
+		if (NUSingleton<Inventory>.Instance.HasItem((Inventory.eInvItem)inv) || m_player.GetWeapon().GetWorldObjectType() == (WorldObject.eWorldObj)inv)
 		{
 			return true;
 		}
@@ -170,7 +170,7 @@ public class TreasureChest : WorldObject
 		
 		// A 1 in 20 chance. Treasure goes straight into the list and is not counted against the 1
 		// or 2 weighted picks.
-		if (Random.Range(0, 20) == 0)
+		if (Random.Range(0, 20) == 0 && Treasure.CanSpawn())
 		{
 			m_pickupList.Add(Pickup.ePickupType.PICKUP_TREASURE);
 		}

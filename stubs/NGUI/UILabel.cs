@@ -1,0 +1,4 @@
+// Replaces NGUI: UILabel, a widget showing text.
+public class UILabel : UIWidget {
+	public string text = "";
+}

@@ -1,0 +1,4 @@
+// Replaces NGUI: UISprite, a widget showing a named sprite of an atlas.
+public class UISprite : UIWidget {
+	public string spriteName;
+}

@@ -1,0 +1,6 @@
+// Replaces NGUI: UITexture, a widget showing a whole texture.
+using UnityEngine;
+
+public class UITexture : UIWidget {
+	public Texture mainTexture;
+}

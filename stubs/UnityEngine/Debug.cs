@@ -1,0 +1,21 @@
+// Plain stand-in of the Unity engine: Debug, writes to the console.
+using System;
+
+namespace UnityEngine {
+	public static class Debug {
+		public static void Log(object message) {
+			Console.WriteLine(message);
+		}
+
+		public static void LogWarning(object message) {
+			Console.WriteLine("Warning: " + message);
+		}
+
+		public static void LogError(object message) {
+			Console.WriteLine("Error: " + message);
+		}
+
+		public static void ClearDeveloperConsole() {
+		}
+	}
+}
