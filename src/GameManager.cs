@@ -33,6 +33,7 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>{
 	}
 
 	public override void Awake() {
+		base.Awake();
 		m_bLevel = m_debugStartLevel;
 		m_seenWeapons = new List<WorldObject.eWorldObj>();
 		

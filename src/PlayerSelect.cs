@@ -147,7 +147,7 @@ public class PlayerSelect : MonoBehaviour
             default:
                 break;
         }
-        NUSingletonMonoBehaviour<GameManager>.Instance.LoadLevel("Gameplay");
+        NUSingletonMonoBehaviour<GameManager>.Instance.LoadLevel("GamePlay");
     }
 
     public void OnMainMenu()

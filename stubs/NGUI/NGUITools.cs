@@ -1,11 +1,7 @@
-// Replaces NGUI: NGUITools, helpers on game objects.
+// Replaces NGUI: NGUITools, the helpers the game calls on game objects.
 using UnityEngine;
 
 public static class NGUITools {
-	public static void SetActive(GameObject go, bool state) {
-		go.SetActive(state);
-	}
-
 	public static void SetLayer(GameObject go, int layer) {
 		go.layer = layer;
 		Transform t = go.transform;

@@ -22,6 +22,11 @@ namespace UnityEngine {
 			Resources.m_assets[path] = obj;
 		}
 
+		// An untyped Resources.Load of unregistered art under folder gives a blank of type, as Unity knows each file's type.
+		public static void AddArtFolder(string folder, Type type) {
+			Resources.m_artFolders[folder] = type;
+		}
+
 		public static void Frame(float dt) {
 			Time.Advance(dt);
 			Application.RunPendingLoads();
@@ -64,6 +69,7 @@ namespace UnityEngine {
 			Application.ResetLevels();
 			Resources.m_assets.Clear();
 			Resources.m_placeholders.Clear();
+			Resources.m_artFolders.Clear();
 			OnReset();
 		}
 

@@ -121,13 +121,21 @@ namespace UnityEngine {
 			while (started) {
 				started = false;
 				foreach (MonoBehaviour mb in Live()) {
-					if (mb.m_bStarted || !mb.m_bAwake || !Runs(mb))
+					if (mb.m_bStarted || !mb.m_bAwake || !Runs(mb) || DestroyDue(mb))
 						continue;
 					mb.m_bStarted = true;
 					started = true;
 					mb.Send("Start", null, false);
 				}
 			}
+		}
+
+		// As in Unity, a behaviour destroyed before its first frame never starts.
+		static bool DestroyDue(MonoBehaviour mb) {
+			foreach (var d in Object.m_destroyQueue)
+				if (d.Value <= Time.m_dTime && (ReferenceEquals(d.Key, mb) || ReferenceEquals(d.Key, mb.m_gameObject)))
+					return true;
+			return false;
 		}
 
 		internal static void UpdatePass(string message) {

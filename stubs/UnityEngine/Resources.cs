@@ -7,10 +7,17 @@ namespace UnityEngine {
 		internal static Dictionary<string, Object> m_assets = new Dictionary<string, Object>();
 		internal static Dictionary<string, Object> m_placeholders = new Dictionary<string, Object>();
 
+		internal static Dictionary<string, Type> m_artFolders = new Dictionary<string, Type>();
+
+		// Unregistered art under a folder the host named (Host.AddArtFolder) is a blank of that folder's type.
 		public static Object Load(string path) {
 			Object asset;
-			m_assets.TryGetValue(path, out asset);
-			return asset;
+			if (m_assets.TryGetValue(path, out asset))
+				return asset;
+			foreach (KeyValuePair<string, Type> folder in m_artFolders)
+				if (path.StartsWith(folder.Key))
+					return Load(path, folder.Value);
+			return null;
 		}
 
 		public static T Load<T>(string path) where T : Object {
