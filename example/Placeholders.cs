@@ -13,7 +13,8 @@ public static class Placeholders {
 	static readonly Vector3[] WALLS = { new Vector3(0, 0, 13), new Vector3(0, 0, -13), new Vector3(18, 0, 0), new Vector3(-18, 0, 0) };
 	static readonly int[] SPAWNS = { 1, 6, 8, 15, 32, 39, 41, 46 };
 	static readonly int[] FIXED_SPAWNS = { 1, 46 };
-	static readonly int[] PANELS = { 9, 38 };
+	// The second panel lies under a spawn point, which the room drops with the panel.
+	static readonly int[] PANELS = { 9, 39 };
 
 	static readonly string[] WEAPONS = { "Ragifier", "ElectricBeam", "ElectricShooter", "FireBlaster", "FireMegazooka", "MeatballShooter", "Megazooka", "PlasmaBeam", "PlasmaBlaster", "WaterBeam", "WaterBlaster" };
 	static readonly string[] BOOKS = { "RedBook", "GreenBook", "BlackBook", "BlueBook" };
@@ -561,10 +562,10 @@ public static class Placeholders {
 	}
 
 	static GameObject[] PlayerSelectScene() {
-		GameObject camera = Root("Camera", typeof(Camera), typeof(PlayerSelectCamera));
+		// PlayerSelect sits on the select camera, where PassClick's OnClick message finds it.
+		GameObject camera = Root("Camera", typeof(Camera), typeof(PlayerSelectCamera), typeof(PlayerSelect));
 		camera.tag = "MainCamera";
-		GameObject root = Root("PlayerSelect", typeof(PlayerSelect));
-		PlayerSelect select = root.GetComponent<PlayerSelect>();
+		PlayerSelect select = camera.GetComponent<PlayerSelect>();
 		select.cam = camera.GetComponent<PlayerSelectCamera>();
 		select.cam.PlayerSel = select;
 		select.ambientLight = new Color(0.5f, 0.5f, 0.5f, 1);
@@ -583,7 +584,7 @@ public static class Placeholders {
 		window.characterInfo = Array.ConvertAll(CHARACTERS, name => new StatWindowPart { nameTag = Make<UISprite>(name, stats), power = 0.5f, health = 0.5f, speed = 0.5f });
 		select.statWindow = window;
 
-		List<GameObject> roots = new List<GameObject> { camera, root, stats };
+		List<GameObject> roots = new List<GameObject> { camera, stats };
 		foreach (string name in CHARACTERS) {
 			GameObject light = Root("Light " + name, typeof(Light), typeof(PlayerSelectLight));
 			PlayerSelectLight spot = light.GetComponent<PlayerSelectLight>();

@@ -172,9 +172,7 @@ public class EnemyTypes : MonoBehaviour
 		WorldObject.eWorldObj selected = WorldObject.eWorldObj.OBJ_BRAINLING;
 		foreach( enemyOption option in options ) {
 			cumu_weight += option.weight;
-			// Comparing with >= means a draw of 0 always picks the first option, giving it one
-			// extra chance.
-			if( cumu_weight >= selected_weight ) {
+			if( cumu_weight > selected_weight ) {
 				selected = option.id;
 				break;
 			}

@@ -172,7 +172,7 @@ public class MapCreator : NUSingletonMonoBehaviour<MapCreator> {
     for (int attempts = 0; attempts < 3; attempts++ )
     {
       if (directionsAttempted.Count == 0)
-        return false;
+        break;
       nextX = x;
       nextY = y;
       int direction = UnityEngine.Random.Range(0, directionsAttempted.Count);

@@ -21,6 +21,7 @@ public class PauseGame : MonoBehaviour
     {
         NUSingletonMonoBehaviour<SoundManager>.Instance.Play("Audio/CharacterClick");
         NUSingletonMonoBehaviour<HUD>.Instance.pauseButtonVisible = true;
+        StopAllCoroutines();
         StartCoroutine(FadeOut());
     }
 

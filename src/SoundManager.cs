@@ -128,8 +128,8 @@ public class SoundManager : NUSingletonMonoBehaviour<SoundManager>
 		
 		int useableChannel = -1;
 		// Holds the index of the oldest playing channel whose priority is at least the new
-		// sound's. It starts at 0, so channel 0 is the fallback when none qualifies.
-		int lowestPriority = 0;
+		// sound's; when none qualifies the sound is not played.
+		int lowestPriority = -1;
 		float lowestTime = -1.0f;
 		
 		int idx = 0;

@@ -103,6 +103,7 @@ public class Treasure : MonoBehaviour
 		if (rnd > -1)
 		{
 			PlayerPrefs.SetInt(treasures[rnd].ToString(), 1);
+			NUSingletonMonoBehaviour<GlobalUI>.Instance.achievement.achievementWindow.GetComponent<TreasureDialog>().SetDirty();
 
 			NUSingletonMonoBehaviour<HUD>.Instance.ShowTreasure(treasures[rnd]);
 		}
