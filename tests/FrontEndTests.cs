@@ -5,24 +5,6 @@ using Object = UnityEngine.Object;
 using Xunit;
 
 public class FrontEndTests {
-	// What the game writes to the console (Debug.Log, OpenURL, Social, the services) while it is open.
-	sealed class Log : IDisposable {
-		readonly TextWriter m_old = Console.Out;
-		readonly StringWriter m_text = new StringWriter();
-
-		public Log() {
-			Console.SetOut(m_text);
-		}
-
-		public bool Has(string text) {
-			return m_text.ToString().Contains(text);
-		}
-
-		public void Dispose() {
-			Console.SetOut(m_old);
-		}
-	}
-
 	static bool Playing(string clip) {
 		return Array.Exists(Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.clip != null && s.clip.name == clip);
 	}
@@ -34,9 +16,15 @@ public class FrontEndTests {
 		return Object.FindObjectOfType<TitleScreen>();
 	}
 
+	static MainMenuComicBook OpenComic(TitleScreen title) {
+		title.GoToComic();
+		World.Run(0.6f);
+		return title.page2.GetComponent<MainMenuComicBook>();
+	}
+
 	[Fact]
 	public void TitleScreenFadesInAndItsButtonsReachTheirServices() {
-		using (Log log = new Log()) {
+		using (World.Log log = new World.Log()) {
 			TitleScreen title = OpenMenu();
 			UIWidget widget = title.GetComponent<UIWidget>();
 			Assert.True(widget.alpha < 0.5f);
@@ -80,9 +68,7 @@ public class FrontEndTests {
 	[Fact]
 	public void ComicPagesTurnByDragAndTapTheLastRemovesTheBookAndGoBackShowsTheTitle() {
 		TitleScreen title = OpenMenu();
-		title.GoToComic();
-		World.Run(0.6f);
-		MainMenuComicBook comic = title.page2.GetComponent<MainMenuComicBook>();
+		MainMenuComicBook comic = OpenComic(title);
 		DragPage[] pages = Array.ConvertAll(comic.pages, p => p.GetComponent<DragPage>());
 		UIWidget hud = comic.GetComponentInChildren<MainMenuComicBookHUD>().GetComponent<UIWidget>();
 		Assert.True(pages[0].collider.enabled);
@@ -111,7 +97,7 @@ public class FrontEndTests {
 
 	[Fact]
 	public void MainMenuFadesInAndItsButtonsLoadTheGameAndOpenTheirLinks() {
-		using (Log log = new Log()) {
+		using (World.Log log = new World.Log()) {
 			OpenMenu();
 			MainMenu menu = Object.FindObjectOfType<MainMenu>();
 			Assert.Null(GameObject.Find("Bootstrap"));
@@ -225,9 +211,7 @@ public class FrontEndTests {
 	[Fact]
 	public void UntouchedPagesTurnThemselvesShortDragsSnapOrGoBackAndOnTheFirstPageRemoveTheBook() {
 		TitleScreen title = OpenMenu();
-		title.GoToComic();
-		World.Run(0.6f);
-		MainMenuComicBook comic = title.page2.GetComponent<MainMenuComicBook>();
+		MainMenuComicBook comic = OpenComic(title);
 		DragPage[] pages = Array.ConvertAll(comic.pages, p => p.GetComponent<DragPage>());
 		UIWidget hud = comic.GetComponentInChildren<MainMenuComicBookHUD>().GetComponent<UIWidget>();
 		World.Run(4.2f);
@@ -285,7 +269,7 @@ public class FrontEndTests {
 
 	[Fact]
 	public void TwoLoadsAtOnceWarnAndTheLaterLevelLoads() {
-		using (Log log = new Log()) {
+		using (World.Log log = new World.Log()) {
 			OpenMenu();
 			GameManager.Instance.LoadLevel("PlayerSelect");
 			World.Run(0.1f);

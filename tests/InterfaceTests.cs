@@ -296,19 +296,14 @@ public class InterfaceTests {
 
 	[Fact]
 	public void AnalyticsAndInterstitialsReachTheirStandIns() {
-		TextWriter console = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try {
+		using (World.Log log = new World.Log()) {
 			World.Begin();
 			Application.LoadLevel("MainMenu");
 			World.Run(1f);
 			Object.FindObjectOfType<MainMenu>().StartGameButton();
 			World.Run(5f);
-		} finally {
-			Console.SetOut(console);
+			Assert.True(log.Has("Chartboost: interstitial requested at LevelStart"));
+			Assert.True(log.Has("Flurry: analytics started"));
 		}
-		Assert.Contains("Chartboost: interstitial requested at LevelStart", log.ToString());
-		Assert.Contains("Flurry: analytics started", log.ToString());
 	}
 }

@@ -1,7 +1,27 @@
+using System;
+using System.IO;
 using UnityEngine;
 
 // The start of every test: an empty engine world holding the example's placeholder scenes and prefabs.
 public static class World {
+	// What the game writes to the console (Debug.Log, OpenURL, Social, the services) while it is open.
+	public sealed class Log : IDisposable {
+		readonly TextWriter m_old = Console.Out;
+		readonly StringWriter m_text = new StringWriter();
+
+		public Log() {
+			Console.SetOut(m_text);
+		}
+
+		public bool Has(string text) {
+			return m_text.ToString().Contains(text);
+		}
+
+		public void Dispose() {
+			Console.SetOut(m_old);
+		}
+	}
+
 	public const float DT = 1f / 30f;
 
 	public static void Begin() {
