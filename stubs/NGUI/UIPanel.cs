@@ -1,10 +1,7 @@
-// Replaces NGUI: UIPanel, the group of widgets that fades together and clips to a region.
+// Replaces NGUI: UIPanel, the group of widgets that fades together; it sees the whole screen.
 using UnityEngine;
 
 public class UIPanel : MonoBehaviour {
-	// Size of the clip region; zero means the panel does not clip and sees the whole screen.
-	public Vector2 clipSize;
-
 	float m_alpha = 1.0f;
 
 	public float alpha {
@@ -17,8 +14,6 @@ public class UIPanel : MonoBehaviour {
 	}
 
 	public Vector2 GetViewSize() {
-		if(clipSize != Vector2.zero)
-			return clipSize;
 		return new Vector2(Screen.width, Screen.height);
 	}
 }

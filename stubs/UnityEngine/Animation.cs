@@ -47,11 +47,6 @@ namespace UnityEngine {
 			m_floats[StringToHash(name)] = value;
 		}
 
-		public float GetFloat(string name) {
-			float value;
-			return m_floats.TryGetValue(StringToHash(name), out value) ? value : 0f;
-		}
-
 		public void SetLayerWeight(int layerIndex, float weight) {
 			m_layerWeights = new Dictionary<int, float>(m_layerWeights);
 			m_layerWeights[layerIndex] = weight;

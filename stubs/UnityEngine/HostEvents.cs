@@ -25,7 +25,6 @@ namespace UnityEngine {
 				return;
 			if(down) {
 				Input.m_keys.Add(key);
-				Input.m_keysDown.Add(key);
 			} else {
 				Input.m_keys.Remove(key);
 				Input.m_keysUp.Add(key);
@@ -99,7 +98,6 @@ namespace UnityEngine {
 		static partial void OnAfterFrame() {
 			Input.m_mouseDown = false;
 			Input.m_mouseUp = false;
-			Input.m_keysDown.Clear();
 			Input.m_keysUp.Clear();
 		}
 

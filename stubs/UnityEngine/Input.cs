@@ -13,7 +13,6 @@ namespace UnityEngine {
 	public struct Touch {
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -41,57 +40,23 @@ namespace UnityEngine {
 		internal static bool m_mouseDown;
 		internal static bool m_mouseUp;
 		internal static HashSet<KeyCode> m_keys = new HashSet<KeyCode>();
-		internal static HashSet<KeyCode> m_keysDown = new HashSet<KeyCode>();
 		internal static HashSet<KeyCode> m_keysUp = new HashSet<KeyCode>();
 
 		public static Touch[] touches {
 			get { return (Touch[])m_touches.Clone(); }
 		}
 
-		public static int touchCount {
-			get { return m_touches.Length; }
-		}
-
-		public static Touch GetTouch(int index) {
-			return m_touches[index];
-		}
-
 		public static Vector3 mousePosition {
 			get { return m_mousePosition; }
 		}
 
-		// Only the left button (0) is tracked.
-		public static bool GetMouseButton(int button) {
-			return button == 0 && m_mouse;
-		}
-
-		public static bool GetMouseButtonDown(int button) {
-			return button == 0 && m_mouseDown;
-		}
-
-		public static bool GetMouseButtonUp(int button) {
-			return button == 0 && m_mouseUp;
-		}
-
 		// "Fire1" is the left mouse button.
-		public static bool GetButton(string buttonName) {
-			return buttonName == "Fire1" && m_mouse;
-		}
-
 		public static bool GetButtonDown(string buttonName) {
 			return buttonName == "Fire1" && m_mouseDown;
 		}
 
 		public static bool GetButtonUp(string buttonName) {
 			return buttonName == "Fire1" && m_mouseUp;
-		}
-
-		public static bool GetKey(KeyCode key) {
-			return m_keys.Contains(key);
-		}
-
-		public static bool GetKeyDown(KeyCode key) {
-			return m_keysDown.Contains(key);
 		}
 
 		public static bool GetKeyUp(KeyCode key) {

@@ -107,11 +107,6 @@ namespace UnityEngine {
 			set { rotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 localEulerAngles {
-			get { return m_localRotation.eulerAngles; }
-			set { m_localRotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 forward {
 			get { return rotation * Vector3.forward; }
 		}
@@ -140,14 +135,6 @@ namespace UnityEngine {
 
 		static Vector3 Divide(Vector3 a, Vector3 b) {
 			return new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
-		}
-
-		public void Translate(Vector3 translation) {
-			Translate(translation, Space.Self);
-		}
-
-		public void Translate(Vector3 translation, Space relativeTo) {
-			position += relativeTo == Space.Self ? rotation * translation : translation;
 		}
 
 		public void Rotate(Vector3 eulerAngles) {
