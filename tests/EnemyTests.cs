@@ -50,10 +50,7 @@ public class EnemyTests {
 	// The level the debug menu's theme override gives (0: none), entered up to its end room's first
 	// spawn: the boss, alone.
 	static Boss EndRoomBoss(int theme) {
-		World.Begin();
-		PlayerPrefs.SetInt("themeOverride", theme);
-		Application.LoadLevel("GamePlay");
-		World.Run(3f);
+		World.StartLevel(theme);
 		World.EnterEndRoom();
 		Host.Frame(World.DT);
 		return Assert.IsType<Boss>(Assert.Single(Room().GetComponentsInChildren<Enemy>()));

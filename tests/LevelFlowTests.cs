@@ -16,30 +16,30 @@ public class LevelFlowTests {
 			int starts = 0, ends = 0, keys = 0, locks = 0, deadEnds = 0;
 			foreach (List<roomStruct> column in rooms) {
 				foreach (roomStruct room in column) {
-					if (Exits(room).Count == 0) {
+					if (World.Exits(room).Count == 0) {
 						Assert.Null(room.sceneRoot);
 						continue;
 					}
 					// Each room's scene is loaded and registered at its grid position; every exit has its way back.
 					Assert.Equal(new Vector3(room.x * 40, 0, room.y * 30), room.sceneRoot.transform.position);
-					foreach (Globals.eDirection exit in Exits(room)) {
-						Assert.Contains(Globals.VectorToDirection(Globals.DirectionToVector(exit)), Exits(Next(rooms, room, exit)));
+					foreach (Globals.eDirection exit in World.Exits(room)) {
+						Assert.Contains(Globals.VectorToDirection(Globals.DirectionToVector(exit)), World.Exits(World.Next(rooms, room, exit)));
 					}
 					if (room.bStart) { start = room; starts++; }
 					if (room.bEnd) { end = room; ends++; }
 					if (room.bKey) { key = room; keys++; }
-					if (room.lockedExit != Globals.eDirection.NONE) { locks++; Assert.Contains(room.lockedExit, Exits(room)); }
-					if (room.bDeadEnd) { deadEnds++; Assert.Single(Exits(room)); }
+					if (room.lockedExit != Globals.eDirection.NONE) { locks++; Assert.Contains(room.lockedExit, World.Exits(room)); }
+					if (room.bDeadEnd) { deadEnds++; Assert.Single(World.Exits(room)); }
 				}
 			}
 			Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { starts, ends, keys, locks });
 			Assert.True(deadEnds > 0);
 			Assert.Equal(Theme.Instance.GetBossRoom(), end.sceneRoot.name);
 			Assert.True(key.sceneRoot.GetComponent<Room>().m_bKey);
-			var unlocked = Ways(rooms, start, false);
+			var unlocked = World.Ways(rooms, start, false);
 			Assert.True(unlocked.ContainsKey(key));
 			Assert.False(unlocked.ContainsKey(end));
-			Assert.True(Ways(rooms, start, true).ContainsKey(end));
+			Assert.True(World.Ways(rooms, start, true).ContainsKey(end));
 
 			Assert.Equal(Layout(map), Layout(MapCreator.Instance.CreateMap(new Vector2(run[0], run[0]), run[1])));
 		}
@@ -49,13 +49,13 @@ public class LevelFlowTests {
 	public void ClearedRoomSpawnsItsChestThenOpensItsDoorsAndADoorLeadsIntoTheNextRoom() {
 		World.StartLevel();
 		Map map = GameManager.Instance.GetMap();
-		roomStruct first = Current();
+		roomStruct first = World.Current();
 		ClearRoom();
 		Assert.Null(Object.FindObjectOfType<TreasureChest>());
 		World.Run(1.05f);
 		Assert.NotNull(map.GetCurrentRoom().GetComponentInChildren<TreasureChest>());
-		Globals.eDirection dir = PathToEnd()[0];
-		Door door = DoorTo(dir);
+		Globals.eDirection dir = World.PathToEnd()[0];
+		Door door = World.DoorTo(dir);
 		Assert.False(door.IsTriggerable());
 		World.Run(1.5f);
 		Assert.True(door.IsTriggerable());
@@ -66,7 +66,7 @@ public class LevelFlowTests {
 		World.Run(2.1f);
 		Assert.False(GameManager.Instance.IsDoingRoomTransition());
 		// The minimap's data: the next room discovered and current, the first no longer current.
-		roomStruct next = Next(map.GetRoomList(), first, dir);
+		roomStruct next = World.Next(map.GetRoomList(), first, dir);
 		Assert.True(next.bDiscovered && next.bCurrent);
 		Assert.False(map.GetRoomList()[first.x][first.y].bCurrent);
 		Assert.Equal(next.sceneRoot, map.GetCurrentRoom().gameObject);
@@ -82,15 +82,15 @@ public class LevelFlowTests {
 		World.StartLevel();
 		Map map = GameManager.Instance.GetMap();
 		Assert.True(map.IsDoorLocked());
-		foreach (Globals.eDirection dir in PathToEnd()) {
-			if (Current().lockedExit != dir) {
+		foreach (Globals.eDirection dir in World.PathToEnd()) {
+			if (World.Current().lockedExit != dir) {
 				Pass(dir);
 				continue;
 			}
-			roomStruct lockRoom = Current();
+			roomStruct lockRoom = World.Current();
 			ClearRoom();
 			World.Run(2.5f);
-			Door door = DoorTo(dir);
+			Door door = World.DoorTo(dir);
 			Assert.True(door.IsLocked());
 			Enter(door);
 			World.Run(2f);
@@ -106,7 +106,7 @@ public class LevelFlowTests {
 			Assert.True(door.IsOpen());
 			Assert.False(door.IsLocked());
 			World.Run(2.1f);
-			Assert.NotEqual(lockRoom.sceneRoot, Current().sceneRoot);
+			Assert.NotEqual(lockRoom.sceneRoot, World.Current().sceneRoot);
 			return;
 		}
 		Assert.Fail("no locked door on the way to the end");
@@ -134,18 +134,15 @@ public class LevelFlowTests {
 		Assert.Equal(2, GameManager.Instance.GetLevel());
 		Assert.Equal(Theme.eTheme.THEME_SEWER, Theme.Instance.m_Theme);
 		Assert.Equal(4, map.GetRoomList().Count);
-		Assert.True(Current().bStart);
+		Assert.True(World.Current().bStart);
 		Assert.Equal(WorldObject.eWorldObj.OBJ_GUN_PLASMABEAM, Globals.GetPlayer().GetWeapon().GetWorldObjectType());
 		Assert.Equal(2, Globals.GetPlayer().GetWeapon().GetEnergyLevel());
 	}
 
 	[Fact]
 	public void LastLevelsBossShowsGameWonWhichUnlocksTheCharacterAndReturnsToTheMenu() {
-		World.Begin();
 		// The debug menu's theme override for the mines starts level 4.
-		PlayerPrefs.SetInt("themeOverride", 3);
-		Application.LoadLevel("GamePlay");
-		World.Run(3f);
+		World.StartLevel(3);
 		Assert.Equal(4, GameManager.Instance.GetLevel());
 		World.EnterEndRoom();
 		KillBoss();
@@ -205,72 +202,19 @@ public class LevelFlowTests {
 
 	#region Walking the map
 
-	static List<Globals.eDirection> Exits(roomStruct room) {
-		List<Globals.eDirection> exits = new List<Globals.eDirection>();
-		bool[] open = { room.bNorthExit, room.bSouthExit, room.bEastExit, room.bWestExit };
-		for (int i = 0; i < 4; i++) {
-			if (open[i]) {
-				exits.Add((Globals.eDirection)i);
-			}
-		}
-		return exits;
-	}
-
-	static roomStruct Next(List<List<roomStruct>> rooms, roomStruct room, Globals.eDirection dir) {
-		Globals.IntVector2 v = Globals.DirectionToVector(dir);
-		return rooms[room.x + v.x][room.y + v.y];
-	}
-
-	// The way to each room reachable from start, through the locked exit or not: the map is a tree, so it is the only one.
-	static Dictionary<roomStruct, List<Globals.eDirection>> Ways(List<List<roomStruct>> rooms, roomStruct start, bool withKey) {
-		var ways = new Dictionary<roomStruct, List<Globals.eDirection>> { { start, new List<Globals.eDirection>() } };
-		Queue<roomStruct> queue = new Queue<roomStruct>(ways.Keys);
-		while (queue.Count > 0) {
-			roomStruct room = queue.Dequeue();
-			foreach (Globals.eDirection exit in Exits(room)) {
-				roomStruct next = Next(rooms, room, exit);
-				if ((withKey || exit != room.lockedExit) && !ways.ContainsKey(next)) {
-					ways[next] = new List<Globals.eDirection>(ways[room]) { exit };
-					queue.Enqueue(next);
-				}
-			}
-		}
-		return ways;
-	}
-
 	static string Layout(Map map) {
 		string layout = "";
 		foreach (List<roomStruct> column in map.GetRoomList()) {
 			foreach (roomStruct r in column) {
-				layout += string.Join(",", Exits(r)) + r.bStart + r.bEnd + r.bKey + r.lockedExit + ";";
+				layout += string.Join(",", World.Exits(r)) + r.bStart + r.bEnd + r.bKey + r.lockedExit + ";";
 			}
 		}
 		return layout;
 	}
 
-	static roomStruct Current() {
-		foreach (List<roomStruct> column in GameManager.Instance.GetMap().GetRoomList()) {
-			foreach (roomStruct room in column) {
-				if (room.bCurrent) {
-					return room;
-				}
-			}
-		}
-		return new roomStruct();
-	}
-
-	static List<Globals.eDirection> PathToEnd() {
-		foreach (var way in Ways(GameManager.Instance.GetMap().GetRoomList(), Current(), true)) {
-			if (way.Key.bEnd) {
-				return way.Value;
-			}
-		}
-		return null;
-	}
-
 	// The player's shots as the game deals them, until the current room counts as cleared.
 	static void ClearRoom() {
-		for (int i = 0; i < 600 && !Current().bCompleted; i++) {
+		for (int i = 0; i < 600 && !World.Current().bCompleted; i++) {
 			foreach (Enemy enemy in GameManager.Instance.GetMap().GetCurrentRoom().GetComponentsInChildren<Enemy>()) {
 				if (enemy.GetHealth() > 0) {
 					enemy.DoDamage(100, WeaponDamage.eWeaponElement.NONE);
@@ -278,16 +222,7 @@ public class LevelFlowTests {
 			}
 			World.Run(0.1f);
 		}
-		Assert.True(Current().bCompleted);
-	}
-
-	static Door DoorTo(Globals.eDirection dir) {
-		foreach (Door door in GameManager.Instance.GetMap().GetCurrentRoom().GetComponentsInChildren<Door>()) {
-			if (door.exitType == dir) {
-				return door;
-			}
-		}
-		return null;
+		Assert.True(World.Current().bCompleted);
 	}
 
 	// What the host delivers when the player walks into the door's trigger.
@@ -297,12 +232,12 @@ public class LevelFlowTests {
 
 	// Clears the room and walks through its door to dir into the next room.
 	static void Pass(Globals.eDirection dir) {
-		roomStruct from = Current();
+		roomStruct from = World.Current();
 		ClearRoom();
 		World.Run(2.5f);
-		Enter(DoorTo(dir));
+		Enter(World.DoorTo(dir));
 		World.Run(2.1f);
-		Assert.NotEqual(from.sceneRoot, Current().sceneRoot);
+		Assert.NotEqual(from.sceneRoot, World.Current().sceneRoot);
 	}
 
 	// The boss comes first in the end room; its hit point takes damage once the camera's 3 s intro ends.

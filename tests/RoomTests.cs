@@ -9,15 +9,6 @@ public class RoomTests {
 	static readonly int[][] EXIT_CELLS = { new[] { 3, 4, 11, 12 }, new[] { 35, 36, 43, 44 }, new[] { 22, 23, 30, 31 }, new[] { 16, 17, 24, 25 } };
 	static readonly int[] START_CELLS = { 19, 20, 27, 28 };
 
-	// GamePlay with DebugMenu's theme override (2 sewer, level 2; 4 vault, level 3), until the first room is active.
-	static PlayerPawn StartLevel(int themeOverride) {
-		World.Begin();
-		PlayerPrefs.SetInt("themeOverride", themeOverride);
-		Application.LoadLevel("GamePlay");
-		World.Run(3f);
-		return Globals.GetPlayer();
-	}
-
 	// GamePlay (with a theme override or 0) run to the frame the first room activates, before it spawns.
 	static Map UntilActivated(int themeOverride) {
 		World.Begin();
@@ -38,7 +29,7 @@ public class RoomTests {
 	// Job 11.
 	[Fact]
 	public void RoomsOpenTheirExitsPlaceObstaclesAndDecorationsSpawnTheirWaveAndTheEndRoomItsBossFirst() {
-		StartLevel(2);
+		World.StartLevel(2);
 		Map map = GameManager.Instance.GetMap();
 		List<roomStruct> rooms = map.GetRoomList().SelectMany(c => c).Where(r => r.sceneRoot).ToList();
 		foreach (roomStruct r in rooms) {
@@ -235,7 +226,7 @@ public class RoomTests {
 	// Job 14.
 	[Fact]
 	public void OnlyTheMatchingWeaponElementBreaksAnObstacleAndFreesItsCell() {
-		PlayerPawn player = StartLevel(4);
+		PlayerPawn player = World.StartLevel(4);
 		Navigation nav = GameManager.Instance.GetMap().navigation;
 		Obstacle obstacle = GameManager.Instance.GetMap().GetCurrentRoom().GetComponentsInChildren<Obstacle>()[0];
 		Assert.Equal(Pawn.ePawnElement.ROBOT, obstacle.m_element);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using UnityEngine;
 
 // The start of every test: an empty engine world holding the example's placeholder scenes and prefabs.
@@ -42,53 +43,89 @@ public static class World {
 		Host.RunFrames(Mathf.CeilToInt(seconds / DT), DT);
 	}
 
-	// GamePlay as the game loads it, run until the first room is active (1.5 s after the level shows).
-	public static PlayerPawn StartLevel() {
+	// GamePlay as the game loads it, with DebugMenu's theme override if one is given (0: none), run
+	// until the first room is active (1.5 s after the level shows).
+	public static PlayerPawn StartLevel(int themeOverride = 0) {
 		Begin();
+		PlayerPrefs.SetInt("themeOverride", themeOverride);
 		Application.LoadLevel("GamePlay");
 		Run(3f);
 		return Globals.GetPlayer();
 	}
 
-	// From the current room through the doors on the shortest way to the end room (locks and
-	// enemies left as they are), each as GameManager.RoomDoorTriggered; returns once the end room is
-	// activated, before it spawns anything.
+	// From the current room through the doors on the way to the end room (locks and enemies left as
+	// they are), each as GameManager.RoomDoorTriggered; returns once the end room is activated, before
+	// it spawns anything.
 	public static Room EnterEndRoom() {
 		Map map = GameManager.Instance.GetMap();
-		var rooms = map.GetRoomList();
 		while (!map.IsFinalRoom()) {
-			// Steps from each room to the end room, counted outwards from the end.
-			var steps = new System.Collections.Generic.Dictionary<(int, int), int>();
-			var queue = new System.Collections.Generic.Queue<roomStruct>();
-			roomStruct at = new roomStruct();
-			foreach (var column in rooms)
-				foreach (roomStruct r in column) {
-					if (r.bEnd) { steps[(r.x, r.y)] = 0; queue.Enqueue(r); }
-					if (r.bCurrent) at = r;
-				}
-			while (queue.Count > 0) {
-				roomStruct r = queue.Dequeue();
-				for (Globals.eDirection d = Globals.eDirection.NORTH; d < Globals.eDirection.NONE; d++) {
-					Globals.IntVector2 v = Globals.DirectionToVector(d);
-					if (HasExit(r, d) && !steps.ContainsKey((r.x + v.x, r.y + v.y))) {
-						steps[(r.x + v.x, r.y + v.y)] = steps[(r.x, r.y)] + 1;
-						queue.Enqueue(rooms[r.x + v.x][r.y + v.y]);
-					}
-				}
-			}
 			Room current = map.GetCurrentRoom();
-			foreach (Door door in current.GetComponentsInChildren<Door>()) {
-				Globals.IntVector2 v = Globals.DirectionToVector(door.exitType);
-				if (HasExit(at, door.exitType) && steps.TryGetValue((at.x + v.x, at.y + v.y), out int s) && s < steps[(at.x, at.y)])
-					GameManager.Instance.RoomDoorTriggered(door);
-			}
+			GameManager.Instance.RoomDoorTriggered(DoorTo(PathToEnd()[0]));
 			while (map.GetCurrentRoom() == current)
 				Host.Frame(DT);
 		}
 		return map.GetCurrentRoom();
 	}
 
-	static bool HasExit(roomStruct r, Globals.eDirection d) {
-		return d == Globals.eDirection.NORTH ? r.bNorthExit : d == Globals.eDirection.SOUTH ? r.bSouthExit : d == Globals.eDirection.EAST ? r.bEastExit : r.bWestExit;
+	public static List<Globals.eDirection> Exits(roomStruct room) {
+		List<Globals.eDirection> exits = new List<Globals.eDirection>();
+		bool[] open = { room.bNorthExit, room.bSouthExit, room.bEastExit, room.bWestExit };
+		for (int i = 0; i < 4; i++) {
+			if (open[i]) {
+				exits.Add((Globals.eDirection)i);
+			}
+		}
+		return exits;
+	}
+
+	public static roomStruct Next(List<List<roomStruct>> rooms, roomStruct room, Globals.eDirection dir) {
+		Globals.IntVector2 v = Globals.DirectionToVector(dir);
+		return rooms[room.x + v.x][room.y + v.y];
+	}
+
+	// The way to each room reachable from start, through the locked exit or not: the map is a tree, so it is the only one.
+	public static Dictionary<roomStruct, List<Globals.eDirection>> Ways(List<List<roomStruct>> rooms, roomStruct start, bool withKey) {
+		var ways = new Dictionary<roomStruct, List<Globals.eDirection>> { { start, new List<Globals.eDirection>() } };
+		Queue<roomStruct> queue = new Queue<roomStruct>(ways.Keys);
+		while (queue.Count > 0) {
+			roomStruct room = queue.Dequeue();
+			foreach (Globals.eDirection exit in Exits(room)) {
+				roomStruct next = Next(rooms, room, exit);
+				if ((withKey || exit != room.lockedExit) && !ways.ContainsKey(next)) {
+					ways[next] = new List<Globals.eDirection>(ways[room]) { exit };
+					queue.Enqueue(next);
+				}
+			}
+		}
+		return ways;
+	}
+
+	public static roomStruct Current() {
+		foreach (List<roomStruct> column in GameManager.Instance.GetMap().GetRoomList()) {
+			foreach (roomStruct room in column) {
+				if (room.bCurrent) {
+					return room;
+				}
+			}
+		}
+		return new roomStruct();
+	}
+
+	public static List<Globals.eDirection> PathToEnd() {
+		foreach (var way in Ways(GameManager.Instance.GetMap().GetRoomList(), Current(), true)) {
+			if (way.Key.bEnd) {
+				return way.Value;
+			}
+		}
+		return null;
+	}
+
+	public static Door DoorTo(Globals.eDirection dir) {
+		foreach (Door door in GameManager.Instance.GetMap().GetCurrentRoom().GetComponentsInChildren<Door>()) {
+			if (door.exitType == dir) {
+				return door;
+			}
+		}
+		return null;
 	}
 }
