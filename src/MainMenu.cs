@@ -38,7 +38,7 @@ public class MainMenu : MonoBehaviour {
 	public void StartGameButton()
 	{
 		NUSingletonMonoBehaviour<SoundManager>.Instance.Play("Audio/CharacterClick");
-		NUSingletonMonoBehaviour<GameManager>.Instance.LoadLevel("GamePlay");
+		NUSingletonMonoBehaviour<GameManager>.Instance.LoadLevel("Gameplay");
 		// An interstitial is requested at level start in the same frame as the level load.
 		ChartboostSDK.CBExternal.showInterstitial(ChartboostSDK.CBLocation.LevelStart);
 	}

@@ -147,7 +147,7 @@ public class PlayerSelect : MonoBehaviour
             default:
                 break;
         }
-        NUSingletonMonoBehaviour<GameManager>.Instance.LoadLevel("GamePlay");
+        NUSingletonMonoBehaviour<GameManager>.Instance.LoadLevel("Gameplay");
     }
 
     public void OnMainMenu()

@@ -34,13 +34,18 @@ namespace UnityEngine {
 			return QueueLoad(levelName, true);
 		}
 
-		// Every load takes effect at the start of the next frame.
+		// Every load takes effect at the start of the next frame. Scene names match without regard to case, as in Unity;
+		// the load keeps the scene's own name.
 		static AsyncOperation QueueLoad(string name, bool additive) {
-			if (!m_scenes.ContainsKey(name)) {
+			string scene = null;
+			foreach (string key in m_scenes.Keys)
+				if (string.Equals(key, name, StringComparison.OrdinalIgnoreCase))
+					scene = key;
+			if (scene is null) {
 				Debug.LogError("Level '" + name + "' couldn't be loaded because it has not been added to the build settings.");
 				return null;
 			}
-			LevelLoad load = new LevelLoad { m_name = name, m_bAdditive = additive, m_operation = new AsyncOperation() };
+			LevelLoad load = new LevelLoad { m_name = scene, m_bAdditive = additive, m_operation = new AsyncOperation() };
 			m_loads.Add(load);
 			return load.m_operation;
 		}

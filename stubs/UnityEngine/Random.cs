@@ -5,8 +5,9 @@ namespace UnityEngine {
 
 		static uint m_x, m_y, m_z, m_w;
 
+		// Seeded from the clock when the game starts, as in Unity; Host.Reset() sets m_iResetSeed.
 		static Random() {
-			seed = m_iResetSeed;
+			seed = System.Environment.TickCount;
 		}
 
 		// Reading gives the first word of the current state, so it moves on as numbers are drawn.
