@@ -472,6 +472,11 @@ public static class Placeholders {
 		healthBar.rightMarker = Make<UIWidget>("Right Marker", health);
 		hud.healthBar = hearts;
 		hud.key = At(Make("Key", hud.buttons, typeof(UISprite)), new Vector3(-440, 260, 0)).GetComponent<UISprite>();
+		// The buttons a touch lands on, as the pause button, sized to their widgets.
+		foreach (GameObject button in new[] { bomb, weapon, book }) {
+			UIWidget widget = button.GetComponent<UIWidget>();
+			Box(Layer(button, Globals.LAYER_HUD), new Vector3(widget.width, widget.height, 1), Vector3.zero, false);
+		}
 
 		hud.pauseButton = Layer(At(Make("Pause Button", ui, typeof(UISprite), typeof(PauseButton)), new Vector3(440, 320, 0)), Globals.LAYER_HUD);
 		Box(hud.pauseButton, new Vector3(80, 80, 1), Vector3.zero, false);
@@ -618,7 +623,9 @@ public static class Placeholders {
 		Make("playerstart", geo);
 		Make("mapexit", geo);
 		for (int side = 0; side < SIDES.Length; side++) {
-			GameObject wall = At(Make(SIDES[side] + "wall", geo), WALLS[side]);
+			// Each wall blocks along its whole side, on the layer the game's beams and pickups stop at.
+			GameObject wall = At(Layer(Make(SIDES[side] + "wall", geo), Globals.LAYER_OBSTACLE), WALLS[side]);
+			Box(wall, side < 2 ? new Vector3(40, 4, 1) : new Vector3(1, 4, 30), new Vector3(0, 2, 0), false);
 			Make(SIDES[side] + "wall_noexit", wall);
 			Door door = Make<Door>(SIDES[side] + "wall_exit/door", wall);
 			door.exitType = (Globals.eDirection)side;

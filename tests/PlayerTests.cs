@@ -104,6 +104,16 @@ public class PlayerTests {
 		Host.Frame(World.DT);
 		Assert.Empty(Object.FindObjectsOfType<Beam>());
 
+		// A tap on the weapon button neither walks nor shoots.
+		Vector3 w = gui.WorldToScreenPoint(GameObject.Find("Weapon Button").transform.position);
+		Host.SetTouches(Finger(new Vector2(w.x, w.y), TouchPhase.Began));
+		Host.Frame(World.DT);
+		Host.SetTouches();
+		Host.Frame(World.DT);
+		Assert.Empty(Object.FindObjectsOfType<Beam>());
+		World.Run(0.5f);
+		Assert.Equal(new Vector3(0, 0, 60), player.transform.position);
+
 		PlayerInput.Instance.Disable();
 		TouchTap(onEnemy);
 		Assert.Equal(3, enemy.GetHealth());

@@ -245,5 +245,13 @@ public class RoomTests {
 		Assert.False(obstacle.collider.enabled);
 		Assert.False(obstacle.renderer.enabled);
 		Assert.True(nav.IsUsable(cell));
+
+		// The north wall ends the beam: the next room's obstacle in line beyond it stays standing.
+		Room room = GameManager.Instance.GetMap().GetCurrentRoom();
+		Obstacle beyond = Object.FindObjectsOfType<Obstacle>().First(o => o.transform.root.position == room.transform.position + new Vector3(0, 0, 30));
+		World.Run(0.5f);
+		player.Teleport(new Vector3(beyond.transform.position.x, 0, room.transform.position.z + 10));
+		player.Shoot(beyond.transform.position);
+		Assert.True(beyond.collider.enabled);
 	}
 }
