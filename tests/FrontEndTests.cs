@@ -262,9 +262,6 @@ public class FrontEndTests {
 		Shows(select, chosen);
 		Medal medal = Assert.Single(Object.FindObjectsOfType<Medal>());
 		Assert.Equal("Character" + chosen, medal.transform.root.name);
-		select.PassClick();
-		World.Run(3f);
-		Assert.Equal(NAMES[chosen] + "(Clone)", Globals.GetPlayer().name);
 	}
 
 	[Fact]

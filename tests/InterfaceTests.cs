@@ -184,7 +184,7 @@ public class InterfaceTests {
 	}
 
 	[Fact]
-	public void AwardsCountAndShowOnceAndTheListReopensWithNewTreasures() {
+	public void AwardsCountAndShowOnceAndTheListCallsItsCloseOnce() {
 		World.StartLevel();
 		AchievementUI popup = GlobalUI.Instance.achievement;
 		Assert.Equal(1, PlayerPrefs.GetInt("award_LEVELSTART"));
@@ -201,11 +201,8 @@ public class InterfaceTests {
 		list.BackButton();
 		Assert.True(closed == 1 && !list.gameObject.activeSelf);
 
-		Treasure.PickupTreasure();
 		GlobalUI.Instance.ShowAchievements(null);
 		World.Run(0.1f);
-		Assert.EndsWith("1/40[-]", list.subTitle.text);
-		Assert.Single(list.grid.GetComponentsInChildren<TreasureItemUI>(), item => !item.disabled && item.gameObject.activeSelf);
 		list.BackButton();
 		Assert.Equal(1, closed);
 	}

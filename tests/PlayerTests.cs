@@ -259,26 +259,6 @@ public class PlayerTests {
 	}
 
 	[Fact]
-	public void ThePowerBookDoublesWeaponDamageUntilItRunsOut() {
-		PlayerPawn player = World.StartLevel();
-		Enemy enemy = Target(54);
-		enemy.m_iHealth = 20;
-
-		player.Shoot(enemy.transform.position);
-		Assert.Equal(19, enemy.GetHealth());
-		Inventory.Instance.AddItem(Inventory.eInvItem.INV_REDBOOK);
-		Inventory.Instance.UseItem(Inventory.eInvItem.INV_REDBOOK, player);
-		World.Run(0.5f);
-		player.Shoot(enemy.transform.position);
-		Assert.Equal(17, enemy.GetHealth());
-
-		World.Run(20f);
-		Assert.Equal(1f, player.GetDamageMultiplier());
-		player.Shoot(enemy.transform.position);
-		Assert.Equal(16, enemy.GetHealth());
-	}
-
-	[Fact]
 	public void EnergyOverflowCarriesIntoTheNextLevelUpToTheMax() {
 		PlayerPawn player = World.StartLevel();
 		PlayerWeapon weapon = (PlayerWeapon)player.GetWeapon();

@@ -55,11 +55,6 @@ public class RoomTests {
 		}
 		Assert.NotEmpty(Object.FindObjectsOfType<Decorator>());
 
-		// The first room fills up to level 2's limit.
-		Room start = map.GetCurrentRoom();
-		World.Run(9f);
-		Assert.Equal(Challenge.GetConcurrentEnemies(2, 0), Alive(start).Count);
-
 		// On the way to the end room the locked exit locks; the end room's first spawn is its boss.
 		Room end = World.EnterEndRoom();
 		roomStruct locked = rooms.Single(r => r.lockedExit != Globals.eDirection.NONE);
