@@ -135,9 +135,7 @@ public class ItemTests {
 		Assert.Equal(0, Stock.GetCount(Inv.INV_REDBOOK));
 		Assert.Equal(2f, player.GetDamageMultiplier());
 		// The beam's damage of 1 doubles.
-		Enemy enemy = Enemy.Create("Prefabs/Characters/Enemies/Brainling");
-		enemy.transform.position = new Vector3(0, 0, 54);
-		enemy.GetComponent<BaseAI>().Disable();
+		Enemy enemy = World.Target(54);
 		player.Shoot(enemy.transform.position);
 		Assert.Equal(1, enemy.GetHealth());
 		Assert.Same(fx.matPower, fx.playerRenderer.material);

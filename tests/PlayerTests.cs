@@ -3,15 +3,6 @@ using Xunit;
 
 // Jobs 15 to 17: touch input, the player's weapons, damage and death.
 public class PlayerTests {
-	// A brainling standing still where the test puts it (its brain is off), south of the player's start
-	// at (0, 0, 60), where the first room has no obstacle.
-	static Enemy Target(float z, float x = 0f) {
-		Enemy enemy = Enemy.Create("Prefabs/Characters/Enemies/Brainling");
-		enemy.transform.position = new Vector3(x, 0, z);
-		enemy.GetComponent<BaseAI>().Disable();
-		return enemy;
-	}
-
 	static Vector2 OnScreen(Vector3 world) {
 		Vector3 p = Camera.main.WorldToScreenPoint(world);
 		return new Vector2(p.x, p.y);
@@ -73,7 +64,7 @@ public class PlayerTests {
 	[Fact]
 	public void AMouseClickShootsWhereItLands() {
 		PlayerPawn player = World.StartLevel();
-		Enemy enemy = Target(55);
+		Enemy enemy = World.Target(55);
 		Vector2 click = OnScreen(enemy.transform.position);
 
 		Host.SetMouse(click, true);
@@ -88,7 +79,7 @@ public class PlayerTests {
 	[Fact]
 	public void TouchesOnTheInterfaceOrWhileInputIsDisabledAreIgnored() {
 		PlayerPawn player = World.StartLevel();
-		Enemy enemy = Target(55);
+		Enemy enemy = World.Target(55);
 		Vector2 onEnemy = OnScreen(enemy.transform.position);
 		Camera gui = HUD.Instance.guiCamera;
 		Transform pause = GameObject.Find("Pause Button").transform;
@@ -106,12 +97,8 @@ public class PlayerTests {
 
 		// A tap on the weapon button neither walks nor shoots.
 		Vector3 w = gui.WorldToScreenPoint(GameObject.Find("Weapon Button").transform.position);
-		Host.SetTouches(Finger(new Vector2(w.x, w.y), TouchPhase.Began));
-		Host.Frame(World.DT);
-		Host.SetTouches();
-		Host.Frame(World.DT);
+		TouchTap(new Vector2(w.x, w.y));
 		Assert.Empty(Object.FindObjectsOfType<Beam>());
-		World.Run(0.5f);
 		Assert.Equal(new Vector3(0, 0, 60), player.transform.position);
 
 		PlayerInput.Instance.Disable();
@@ -127,7 +114,7 @@ public class PlayerTests {
 	[Fact]
 	public void TheBeamDamagesOnlyTheFirstDamagableOnItsRay() {
 		PlayerPawn player = World.StartLevel();
-		Enemy near = Target(54), far = Target(50);
+		Enemy near = World.Target(54), far = World.Target(50);
 
 		player.Shoot(far.transform.position);
 		World.Run(0.15f);
@@ -140,7 +127,7 @@ public class PlayerTests {
 	public void TheBlasterConeDamagesEverythingInItsConeAndFacesTheAim() {
 		PlayerPawn player = World.StartLevel();
 		Equip(player, Weapon.eWeapon.WEAPON_PLASMABLASTER);
-		Enemy near = Target(52), far = Target(46), aside = Target(52, 4);
+		Enemy near = World.Target(52), far = World.Target(46), aside = World.Target(52, 4);
 		near.m_iHealth = far.m_iHealth = 30;
 
 		player.Shoot(new Vector3(0, 0, 40));
@@ -165,7 +152,7 @@ public class PlayerTests {
 	public void ProjectilesDamageWhatTheyTouch() {
 		PlayerPawn player = World.StartLevel();
 		Equip(player, Weapon.eWeapon.WEAPON_MEATBALL);
-		Enemy enemy = Target(50);
+		Enemy enemy = World.Target(50);
 
 		player.Shoot(enemy.transform.position);
 		PlayerProjectile shot = Object.FindObjectOfType<PlayerProjectile>();
@@ -219,7 +206,7 @@ public class PlayerTests {
 		PlayerPawn player = World.StartLevel();
 		BookEffects effects = player.GetComponent<BookEffects>();
 		Material skin = effects.playerRenderer.material;
-		Enemy enemy = Target(54);
+		Enemy enemy = World.Target(54);
 
 		enemy.Shoot(player.transform.position);
 		FlyInto(Object.FindObjectOfType<EnemyProjectile>(), player.collider);

@@ -39,6 +39,15 @@ public static class World {
 		Placeholders.Register();
 	}
 
+	// A brainling standing still where the test puts it (its brain is off), south of the player's start
+	// at (0, 0, 60), where the first room has no obstacle.
+	public static Enemy Target(float z, float x = 0f) {
+		Enemy enemy = Enemy.Create("Prefabs/Characters/Enemies/Brainling");
+		enemy.transform.position = new Vector3(x, 0, z);
+		enemy.GetComponent<BaseAI>().Disable();
+		return enemy;
+	}
+
 	public static void Run(float seconds) {
 		Host.RunFrames(Mathf.CeilToInt(seconds / DT), DT);
 	}
