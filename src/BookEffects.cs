@@ -243,9 +243,8 @@ public class BookEffects : MonoBehaviour
 	{
 		float value = blinkOff.Evaluate(3f-timer);
 
-		// Scale is multiplied every call, so it compounds: at 1.5 seconds left each call halves it
-		// again.
-		activeEffect.transform.localScale *= timer / 3f;
+		// The emitter shrinks with the time left over the last 3 seconds.
+		activeEffect.transform.localScale = Vector3.one * (timer / 3f);
 
 		if (value > 0.5f)
 		{

@@ -263,6 +263,8 @@ public class ItemTests {
 		World.Run(13f);
 		Assert.Equal(13, player.GetHealth());
 		Assert.InRange(told.Last(), 0.01f, 3f);
+		// The heal emitter shrinks with the time left, not compounding each tick.
+		Assert.Equal(told.Last() / 3f, player.transform.FindChild("Heal Emitter(Clone)").localScale.x, 3);
 		World.Run(1f);
 		Assert.Equal(new[] { 14f, 0f }, new[] { player.GetHealth(), told.Last() });
 		Assert.False(player.UsingItem());
