@@ -223,11 +223,12 @@ public class PlayerInput : NUSingletonMonoBehaviour<PlayerInput> {
 			m_player.Shoot( ScreenToWorld( screenPos ));
 		}
         // In press mode a release that was not a drag stops shooting and clears the drag
-        // distances.
+        // distances and any deferred shot.
         if (shootOnTouchDown && !m_bMovingPlayer)
         {
 			m_mag = 0;
 			m_lastMag = 0;
+			m_fDeferredShoot = 0;
             m_player.UnShoot();
         }
     }

@@ -74,6 +74,15 @@ public class PlayerTests {
 
 		Assert.Equal(2, enemy.GetHealth());
 		Assert.True(Vector3.Dot(player.transform.forward, -Vector3.forward) > 0.99f);
+
+		// In press-to-shoot mode a click let go before its deferred shot fires nothing after the release.
+		PlayerInput.Instance.shootOnTouchDown = true;
+		Host.SetMouse(click, true);
+		Host.Frame(World.DT / 2);
+		Host.SetMouse(click, false);
+		Host.Frame(World.DT / 2);
+		World.Run(0.5f);
+		Assert.Equal(2, enemy.GetHealth());
 	}
 
 	[Fact]
