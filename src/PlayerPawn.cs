@@ -130,8 +130,9 @@ public class PlayerPawn : Pawn
 	private void OnInventoryChanged()
 	{
 		// More than three weapons in the inventory drops the equipped one as a pickup and removes
-		// it from the inventory, so the count goes back under the limit.
-		if(NUSingleton<Inventory>.Instance.GetCount(Inventory.eInvType.TYPE_WEAPON) > 3)
+		// it from the inventory, so the count goes back under the limit. Only while SetWeapon has
+		// put the equipped one back is it there to be removed.
+		if(NUSingleton<Inventory>.Instance.GetCount(Inventory.eInvType.TYPE_WEAPON) > 3 && NUSingleton<Inventory>.Instance.HasItem((Inventory.eInvItem)m_weapon.GetWorldObjectType()))
 		{
 			PlayerWeapon weaponToDrop = (PlayerWeapon)m_weapon;
 			weaponToDrop.DropPickup();
@@ -177,12 +178,13 @@ public class PlayerPawn : Pawn
 		//play weapon equip sound
 		NUSingletonMonoBehaviour<SoundManager>.Instance.Play( "Audio/sfxEquipWeapon", Random.Range( 0.9f, 1.0f ) );
 
-		// If the item is missing, only a log line is written; the later newWeapon.weaponAnimType
-		// access then throws.
+		// If the item is missing, a log line is written and nothing is attached; the outgoing
+		// weapon is already back in the inventory.
 		PlayerWeapon newWeapon = (PlayerWeapon)(NUSingleton<Inventory>.Instance.GetItem((Inventory.eInvItem)weapon));
 		if(newWeapon == null)
 		{
 			Debug.Log("Could not find : " + weapon + " in the inventory");
+			return;
 		}
 
 		AttachWeapon(newWeapon, WeaponBone);

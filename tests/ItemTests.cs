@@ -118,6 +118,9 @@ public class ItemTests {
 		Assert.Equal(WorldObject.eWorldObj.OBJ_GUN_MEGAZOOKA, player.GetWeapon().GetWorldObjectType());
 		Assert.Equal(2, Stock.GetCount(Inventory.eInvType.TYPE_WEAPON));
 		Assert.Single(player.GetComponentsInChildren<PlayerWeapon>());
+		// A weapon not held equips nothing; the one in hand goes back to the inventory.
+		player.SetWeapon(Weapon.eWeapon.WEAPON_WATERBEAM);
+		Assert.Equal(3, Stock.GetCount(Inventory.eInvType.TYPE_WEAPON));
 	}
 
 	[Fact]
@@ -246,6 +249,11 @@ public class ItemTests {
 		World.Run(1.5f);
 		Host.Trigger(dropped.GetComponent<Collider>(), player.GetComponent<Collider>());
 		Assert.True(dropped.GetComponent<Collider>().enabled);
+		// Weapons put straight into the inventory, as the debug menu does, leave the one in hand.
+		Stock.AddItem(Inv.INV_PLASMABLASTER);
+		Stock.AddItem(Inv.INV_WATERBLASTER);
+		World.Run(0.1f);
+		Assert.Equal(WorldObject.eWorldObj.OBJ_GUN_WATERBEAM, player.GetWeapon().GetWorldObjectType());
 	}
 
 	[Fact]
