@@ -101,9 +101,8 @@ public class WeaponDamageCone : WeaponDamage
         m_startPos = muzzlePos;
 
         delay = beamDelay;
-        // Lifetime grows per level, e.g. 1.3 s plus 2 levels times 0.3 gives 1.9 s; this uses the
-        // level stored by the previous shot, since base.Shoot runs after.
-        lifeTime = beamLifeTime + (m_energyLevel * upgradeBeamLifeTime);
+        // Lifetime grows per level, e.g. 1.3 s plus 2 levels times 0.3 gives 1.9 s.
+        lifeTime = beamLifeTime + (energyLevel * upgradeBeamLifeTime);
         startPos.y = 1;
         base.Shoot(shootVector, startPos, muzzlePos, energyLevel);
 
@@ -177,6 +176,7 @@ public class WeaponDamageCone : WeaponDamage
 
     void BlastEnd()
     {
+        CancelInvoke("DoDamage");
         if (WeaponLoopSound != string.Empty)
         {
             NUSingletonMonoBehaviour<SoundManager>.Instance.StopLoop(WeaponLoopSound);

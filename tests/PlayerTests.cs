@@ -155,6 +155,25 @@ public class PlayerTests {
 		World.Run(1.5f);
 		Assert.False(player.GetWeapon().IsShooting());
 		Assert.Null(Object.FindObjectOfType<BlasterCone>());
+
+		// Fired again while on, it deals no damage in the new wind-up; stopped, none after.
+		player.Shoot(new Vector3(0, 0, 40));
+		World.Run(0.5f);
+		int health = near.GetHealth();
+		player.Shoot(new Vector3(0, 0, 40));
+		World.Run(0.3f);
+		Assert.Equal(health, near.GetHealth());
+		World.Run(0.2f);
+		health = near.GetHealth();
+		player.UnShoot();
+		World.Run(0.3f);
+		Assert.Equal(health, near.GetHealth());
+
+		// The first shot at level 2 lasts level 2's 1.9 s, not level 0's 1.3 s.
+		player.GetWeapon().AddMaxEnergy(2);
+		player.Shoot(new Vector3(0, 0, 40));
+		World.Run(2f);
+		Assert.True(player.GetWeapon().IsShooting());
 	}
 
 	[Fact]
