@@ -305,9 +305,8 @@ public class BrainlingBallAI : BaseAI
 
 		Enemy enemy = (Enemy)WorldObject.Create(WorldObject.eWorldObj.OBJ_JARLESS_BRAINLING);
 
-      // Integer Random.Range(1,2) always returns 1, so this is (1,0,1) and every minion lands at
-      // the same point, 2.2 units away diagonally.
-      Vector3 spawnLocation = new Vector3(Random.Range(1,2),0,Random.Range(1,2));
+      // A random direction on the floor, so the minions spread around the ball, 2.2 units away.
+      Vector3 spawnLocation = new Vector3(Random.Range(-1f,1f),0,Random.Range(-1f,1f));
       spawnLocation.Normalize();
       spawnLocation *= BALL_RADIUS + 0.2f;
 
