@@ -52,6 +52,9 @@ public class Projectile : WorldObject {
 
 	protected virtual void OnTriggerEnter(Collider other) 
 	{		
+		// A shot that has already burst deals no more damage, even from contacts still queued.
+		if(m_bNotified) return;
+		
 		Pawn pawn = other.GetComponent<Pawn>();
 		Damagable damagable = other.GetComponent<Damagable>();
 		// A collider with a Pawn never reaches the Damagable branch, even when it has both
