@@ -147,8 +147,8 @@ public class BrainlingAI : BaseAI
             m_iGridIndex = FindNearNavIndex(currentUsableIndex, range);
          }
 
-         // Index 0 is treated as a failure, so no path is set, yet the state still moves to WALK.
-         if (m_iGridIndex > 0)
+         // With no cell found no path is set, yet the state still moves to WALK.
+         if (m_iGridIndex >= 0)
          {		   
             navAgent.SetDestination(m_iGridIndex, 1.0f);
          }

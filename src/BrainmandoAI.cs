@@ -127,7 +127,7 @@ public class BrainmandoAI : BaseAI
             m_iGridIndex = FindNearNavIndex(currentUsableIndex, range);
          }
 
-         if (m_iGridIndex > 0)
+         if (m_iGridIndex >= 0)
          {		   
             navAgent.SetDestination(m_iGridIndex, 1.0f);
          }
