@@ -322,7 +322,7 @@ public class MegalingAI : BaseAI
 
             SetState(eState.ATTACKING);
         }
-        else if (m_state != eState.WALKING)
+        else if (m_state == eState.CHARGING)
         {
             ImpactStop();
             SetState(eState.STUNNED);
