@@ -554,15 +554,15 @@ public class PlayerPawn : Pawn
 		m_bExiting = false;
 		m_fNewRoomHold = NEWROOM_HOLD_TIME;
 
-		// StopCoroutine by name only stops coroutines started by name, so it may not stop the
-		// FadeWeaponLayer started below with an IEnumerator.
-		StopCoroutine( "FadeWeaponLayer" );
+		// StopCoroutine by name only stops coroutines started by name, and FadeWeaponLayer is
+		// started with an IEnumerator; it is the pawn's only coroutine, so all are stopped.
+		StopAllCoroutines();
 		StartCoroutine( FadeWeaponLayer( 3.0f, 1.0f ) );
 	}
 
 	public void ExitRoom()
 	{
-		StopCoroutine( "FadeWeaponLayer" );
+		StopAllCoroutines();
 		StartCoroutine( FadeWeaponLayer( 5.0f, 0.0f ) );
 
 		if( m_weapon )
@@ -585,6 +585,7 @@ public class PlayerPawn : Pawn
 			percent = Mathf.Clamp01( percent + ( Time.deltaTime * speed ) );
 			yield return null;
 		}
+		m_anim.SetLayerWeight( 1, toValue );
 	}
 
 	private void UpdateAnimations()
