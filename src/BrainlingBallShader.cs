@@ -6,8 +6,14 @@ public class BrainlingBallShader : MonoBehaviour
 
    void Start()
    {
-      // A per-object material copy, so each ball's _Phase animates on its own.
-      renderer.material = new Material(renderer.material);
+      // A per-object material copy, so each ball's _Phase animates on its own; it goes with the
+      // ball.
+      renderer.material = new Material(renderer.sharedMaterial);
+   }
+
+   void OnDestroy()
+   {
+      Destroy(renderer.sharedMaterial);
    }
 
    void Update()

@@ -18,6 +18,11 @@ namespace UnityEngine {
 			}
 		}
 
+		// The first material as given, with no copy made.
+		public Material sharedMaterial {
+			get { return m_materials[0]; }
+		}
+
 		public Material[] materials {
 			get {
 				for(int i = 0; i < m_materials.Length; i++)
