@@ -61,6 +61,8 @@ public class PulseGlowBoss : MonoBehaviour
 	public void DisableAndFade()
 	{
 		state = StateEnum.FadeOut;
+		// A fade-in still running would fight the fade-out over alpha and end in Loop.
+		StopAllCoroutines();
 		
 		if(glowObject.activeSelf)
 		{
