@@ -307,8 +307,7 @@ public class Room : MonoBehaviour
 			}
 		}
 		
-		// Caps the placement loop. Only successful placements decrement tries, so a grid with no
-		// free cells can loop indefinitely through the continue branches.
+		// Caps the placement loop: every pick, placed or rejected, uses up one try.
 		int tries = 40;
 		//Generate obstacles
 		while ( iObstaclesGenerated < requiredObstacles && tries > 0 )
@@ -329,11 +328,13 @@ public class Room : MonoBehaviour
 			int iRandomIndex = navigation.GridToIndex( randomPoint );
 			if ( navigation.IsUsable( iRandomIndex ) == false )
 			{
+				--tries;
 				continue;
 			}
 			
 			if ( m_badSpots.Exists(   (int x) => {return x == iRandomIndex;}   ) )
 			{
+				--tries;
 				continue;
 			}
 			
@@ -355,8 +356,8 @@ public class Room : MonoBehaviour
 			--tries;
 		}
 		
-		// tries also reaches zero when exactly 40 obstacles were placed, so this warning can fire
-		// even on success.
+		// tries also reaches zero when the last obstacle is placed on the 40th try, so this warning
+		// can fire even on success.
 		if ( tries <= 0 )
 		{
 			Debug.LogWarning( "Couldn't place all the required objects in this room" );

@@ -63,6 +63,20 @@ public class RoomTests {
 		Assert.Empty(Alive(end));
 		Host.Frame(World.DT);
 		Assert.IsAssignableFrom<Boss>(Alive(end).Single());
+
+		// A solo room whose floor panels leave 2 free cells for the theme's 3 obstacles places 2 and stops.
+		World.Begin();
+		Application.LoadLevel("Room1");
+		Host.Frame(World.DT);
+		Room solo = Object.FindObjectOfType<Room>();
+		GameObject panel = new GameObject("panel");
+		panel.AddComponent<BoxCollider>();
+		panel.transform.parent = solo.transform;
+		panel.AddComponent<FloorPanel>().usedNavIndices = new List<int> { 10, 13, 18, 21 };
+		System.Threading.Thread setup = new System.Threading.Thread(solo.SoloPlay) { IsBackground = true };
+		setup.Start();
+		Assert.True(setup.Join(5000));
+		Assert.Equal(2, solo.GetComponentsInChildren<Obstacle>().Length);
 	}
 
 	// Spawn caps: level 1's first room 2 in all, its second 5, at most 3 at once.
