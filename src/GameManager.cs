@@ -378,7 +378,9 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>{
 		// The first room activates 1.5 seconds after the level is shown.
 		yield return new WaitForSeconds(1.5f);
 		
-		m_Map.ActivateRoom(Globals.eDirection.NONE, m_bLevel);
+		if( m_Map != null ){
+			m_Map.ActivateRoom(Globals.eDirection.NONE, m_bLevel);
+		}
 		NUSingletonMonoBehaviour<TutorialManager>.Instance.GameStarted();
 	}
 	
