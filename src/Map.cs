@@ -164,7 +164,7 @@ public class Map : MonoBehaviour {
   /// </summary>
   IEnumerator RoomLoader()
   {
-    while (m_loadList.Count > 0)
+    while (m_loadList.Count > 0 || m_bRegisterPending)
     {
       if (m_bRegisterPending)
         yield return new WaitForEndOfFrame();
@@ -185,7 +185,8 @@ public class Map : MonoBehaviour {
         yield return new WaitForEndOfFrame();
       }
     }
-    // Set only after the queue is empty; getters that check IsLoaded return defaults until then.
+    // Set only after the queue is empty and the last room has registered; getters that check
+    // IsLoaded return defaults until then.
     m_bIsLoaded = true;
   }
 
