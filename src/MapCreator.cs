@@ -341,6 +341,9 @@ public class MapCreator : NUSingletonMonoBehaviour<MapCreator> {
     // lets pick a number witch is valid for a lock
     for (int depthOffset = depthStep; depthOffset <= (depthStep + 1); depthOffset++)
     {
+      // Each offset collects its own candidates; the first offset that finds both kinds is kept.
+      postDepthRooms.Clear();
+      predepthRooms.Clear();
       for (int j = 0; j < m_size.y; j++)
       {
         for (int i = 0; i < m_size.x; i++)
@@ -376,6 +379,7 @@ public class MapCreator : NUSingletonMonoBehaviour<MapCreator> {
 
       if(predepthRooms.Count <=0)
         continue;
+      break;
     }
 
     if (postDepthRooms.Count <= 0)
@@ -396,11 +400,11 @@ public class MapCreator : NUSingletonMonoBehaviour<MapCreator> {
 
     Globals.IntVector2 keyRoom;
     if (predepthDeadEnds.Count > 0)
-      keyRoom = predepthDeadEnds[UnityEngine.Random.Range(0, predepthDeadEnds.Count - 1)];
+      keyRoom = predepthDeadEnds[UnityEngine.Random.Range(0, predepthDeadEnds.Count)];
     else
-      keyRoom = predepthRooms[UnityEngine.Random.Range(0, predepthRooms.Count - 1)];
+      keyRoom = predepthRooms[UnityEngine.Random.Range(0, predepthRooms.Count)];
 
-    Globals.IntVector2 lockRoom = postDepthRooms[UnityEngine.Random.Range(0, postDepthRooms.Count - 1)];
+    Globals.IntVector2 lockRoom = postDepthRooms[UnityEngine.Random.Range(0, postDepthRooms.Count)];
 
     // figure out which direction should contain the lock
     pathDataStruct key = m_rooms[keyRoom.x][keyRoom.y];
