@@ -38,12 +38,14 @@ public class EnemyTypes : MonoBehaviour
 	
 	
 	/// <summary>
-	/// Returns 1 when a weighs less, so heavier options move towards the front; equal or heavier a
-	/// gives 0.
+	/// Returns 1 when a weighs less and -1 when it weighs more, so heavier options come first;
+	/// equal weights give 0.
 	/// </summary>
 	static int SortByWeight ( enemyOption a, enemyOption b ) {
 		if( a.weight < b.weight )
 			return 1;
+		if( a.weight > b.weight )
+			return -1;
 		return 0;
 	}
 	
@@ -183,7 +185,7 @@ public class EnemyTypes : MonoBehaviour
 			bNewEnemyIntroduced = true;
 			bJarless = true;
 		}
-		else if( selected == WorldObject.eWorldObj.OBJ_BRAINMANDO && bBrainmando == false ) {
+		else if( (selected == WorldObject.eWorldObj.OBJ_BRAINMANDO || selected == WorldObject.eWorldObj.OBJ_FIRE_BRAINMANDO || selected == WorldObject.eWorldObj.OBJ_SEWER_BRAINMANDO) && bBrainmando == false ) {
 			bNewEnemyIntroduced = true;
 			bBrainmando = true;
 		}
