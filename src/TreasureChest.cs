@@ -250,8 +250,7 @@ public class TreasureChest : WorldObject
 		}
 
 		
-		// SortByWeight never returns -1, so this ordering is not consistent. The weighted draw
-		// below does not depend on order.
+		// Heaviest first. The weighted draw below does not depend on order.
 		wList.Sort(SortByWeight);
 		
 		// The exclusive upper bound gives 1 or 2 weighted picks.
@@ -266,19 +265,18 @@ public class TreasureChest : WorldObject
 		
 		timeSinceBook++;
 		
-		while(wList.Count >= 1 && count > 0)
+		while(totalWeight > 0 && count > 0)
 		{
 			int partWeight = 0;
-			// The check uses >= with rnd starting at 0, so the first entry also wins when rnd is
-			// 0. Zero-weight entries, such as a book when timeSinceBook is 0, can still be chosen
-			// if they come first.
+			// rnd is 0 to totalWeight - 1, so each entry wins exactly as many values as its weight
+			// and zero-weight entries, such as a book when timeSinceBook is 0, never win.
 			int rnd = Random.Range(0, totalWeight);
 			
 			foreach(pickupData sPickData in wList)
 			{
 				partWeight += sPickData.weight;
 				
-				if (partWeight >= rnd)
+				if (partWeight > rnd)
 				{
 					if(sPickData.type == Pickup.ePickupType.PICKUP_BLACKBOOK ||
 						sPickData.type == Pickup.ePickupType.PICKUP_BLUEBOOK ||
@@ -331,6 +329,10 @@ public class TreasureChest : WorldObject
 		if(a.weight < b.weight)
 		{
 			return 1;
+		}
+		if(a.weight > b.weight)
+		{
+			return -1;
 		}
 		
 		return 0;

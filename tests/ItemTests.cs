@@ -36,6 +36,8 @@ public class ItemTests {
 	[Fact]
 	public void ShotChestSpawnsItsContentsAndEachTouchedPickupFliesToTheHud() {
 		PlayerPawn player = World.StartLevel();
+		// Hurt, so a health pickup among the contents is taken too.
+		player.DoDamage(1, WeaponDamage.eWeaponElement.NONE);
 		Room room = GameManager.Instance.GetMap().GetCurrentRoom();
 		Theme.Instance.m_Theme = Theme.eTheme.THEME_SEWER;
 		TreasureChest.tilWeaponSpawn = 1;
