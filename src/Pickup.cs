@@ -145,7 +145,7 @@ public class Pickup : WorldObject
 
         // After 20 misses the item falls straight down at its spawn point with no horizontal
         // travel.
-        if (count >= 20) {
+        if (!hitFloor) {
             Debug.Log("Failed to find a good place to spawn for distance: ");
             m_offset = new Vector2(0f, 0f);
         }
