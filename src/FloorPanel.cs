@@ -36,22 +36,23 @@ public class FloorPanel : MonoBehaviour {
 		
 		if( steamInstance != null ) {
 			steamInstance.Stop();
-			// Destroy on the component removes only the particle system, not its object.
-			Destroy (steamInstance);
+			Destroy (steamInstance.gameObject);
 		}
 		
 	}
 	
-	// Destroying the gameobject doesn't seem to work. Hence the parent later which "activates" the 
-	// floorpanel.
+	// A cleared room removes the steam of a panel that rattled but never dropped.
 	public void RoomComplete() {
 		if( steamInstance != null ) {
-			Destroy (steamInstance);
+			Destroy (steamInstance.gameObject);
 		}
 	}
 
 	public void Rattle() {
 		if( steamEmitter != null ) {
+			if( steamInstance != null ) {
+				Destroy (steamInstance.gameObject);
+			}
 			steamInstance = (ParticleSystem)Instantiate(steamEmitter);
 			steamInstance.transform.position = transform.position + steamOffset;
 			steamInstance.transform.parent = transform;
