@@ -84,6 +84,7 @@ public class DragPage : MonoBehaviour
 	public void DeactivatePage()
 	{
 		NUSingletonMonoBehaviour<SoundManager>.Instance.Stop( Sound );
+		m_startPageTimer = 0.0f;
 		
 		if(collider != null)
 			collider.enabled = false;
@@ -229,7 +230,10 @@ public class DragPage : MonoBehaviour
 		m_anim.speed = 1.0f;
 		m_anim.Play( animationName, 0, 0.0f );
 		
-		// Assumes nextPage is set and has a DragPage. The auto-advance timer also ends up here.
+		// The auto-advance timer also ends up here. On the last page, with no nextPage, the flip
+		// plays but the page stays active, as with a drag.
+		if(nextPage == null)
+			return;
 		DragPage dp = nextPage.GetComponent<DragPage>();
 		dp.ActivatePage();
 		

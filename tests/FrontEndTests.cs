@@ -80,9 +80,16 @@ public class FrontEndTests {
 		Assert.True(pages[1].collider.enabled);
 		Assert.StartsWith("-", pages[0].dragAmount.text);
 
+		// The last page set to turn itself: its timer, as a tap, finds no next page and leaves it on;
+		// the tapped page's own timer is spent and turns no page again.
+		pages[2].pageTimer = true;
 		pages[1].gameObject.SendMessage("OnClick");
 		Assert.False(pages[1].collider.enabled);
 		Assert.True(pages[2].collider.enabled);
+		using (World.Log log = new World.Log()) {
+			World.Run(4.2f);
+			Assert.True(pages[2].collider.enabled && !log.Has("Exception") && !Playing("sfxPageTurn"));
+		}
 
 		World.Run(2f);
 		Assert.Equal(1f, hud.alpha);
