@@ -22,6 +22,7 @@ public class Hearts : MonoBehaviour {
 	float healthValue;
 	float heartPieces = 1;
 	bool animating;
+	int fills;
 	
 	OnMaxHeartsChanged onMaxChanged;
 	List<GameObject> childHearts = new List<GameObject>();
@@ -139,13 +140,15 @@ public class Hearts : MonoBehaviour {
 	
 	IEnumerator FillHearts(float from, float to) {
 		animating = true;
+		// A fill that a later one has replaced stops and leaves the flag to it.
+		int fill = ++fills;
 		float step = (1f/heartPieces);
 		// When draining, the loop steps down one piece at a time from one step below the old
 		// value, so the top piece is cleared first.
 		if(from - step >= to) {
 			float i = from - step;
 			while(i >= to) {
-				if(!animating) break;
+				if(!animating || fill != fills) break;
 				
 				int heartNum = Mathf.FloorToInt(i);
 				float fract = i - heartNum;
@@ -165,7 +168,7 @@ public class Hearts : MonoBehaviour {
 		} else {
 			float i = from;
 			while(i < to) {
-				if(!animating) break;
+				if(!animating || fill != fills) break;
 				
 				int heartNum = Mathf.FloorToInt(i);
 				float fract = i - heartNum;
@@ -182,7 +185,8 @@ public class Hearts : MonoBehaviour {
 			
 		}
 		yield return null;
-		animating = false;
+		if(fill == fills)
+			animating = false;
 	}
 	
 	public void Pulse()

@@ -44,6 +44,12 @@ public class InterfaceTests {
 		Assert.Equal(5, hearts.childCount);
 		Assert.Equal("Heart 4", hearts.GetChild(4).GetComponent<UISprite>().spriteName);
 		Assert.True(marker.width > width);
+		// Three hits at once: the hearts end on the last health, 3.5 of 5.
+		player.DoDamage(4, WeaponDamage.eWeaponElement.NONE);
+		player.DoDamage(1, WeaponDamage.eWeaponElement.NONE);
+		player.DoDamage(1, WeaponDamage.eWeaponElement.NONE);
+		World.Run(0.5f);
+		Assert.Equal(new[] { "Heart 4", "Heart 2", "Heart 0" }, new[] { 2, 3, 4 }.Select(i => hearts.GetChild(i).GetComponent<UISprite>().spriteName));
 
 		player.GetWeapon().AddMaxEnergy(1);
 		Assert.Equal(0.3333f, hud.weaponDisplay.energyBar.value, 3);
