@@ -127,7 +127,7 @@ public class TutorialManager : NUSingletonMonoBehaviour<TutorialManager>
     {
       m_current = tutorial.type;
       // m_current is set now but the message appears after the delay, so Update can clear it
-      // before it is ever shown.
+      // before it is ever shown; clearing it cancels the show.
       Invoke("ShowCurrentMessage", tutorial.delay);
     }
 
@@ -165,6 +165,7 @@ public class TutorialManager : NUSingletonMonoBehaviour<TutorialManager>
 
   void ClearTutorial()
   {
+    CancelInvoke("ShowCurrentMessage");
     NUSingletonMonoBehaviour<HUD>.Instance.ClearTutorial();
     m_current = eTut.NONE;
   }

@@ -187,6 +187,15 @@ public class InterfaceTests {
 		Assert.Equal("You've found buried treasure!", Box());
 		World.Run(3.5f);
 		Assert.Null(Box());
+
+		// Weapons switched within the switch hint's 2 s delay: it is cleared and never shows.
+		using (World.Log log = new World.Log()) {
+			Collect(player, WorldObject.eWorldObj.OBJ_PICKUP_FIREBLASTER);
+			World.Run(1.5f);
+			Hud().weaponDisplay.OnPressButton();
+			World.Run(2.5f);
+			Assert.True(Box() == null && !log.Has("Exception"));
+		}
 	}
 
 	[Fact]
