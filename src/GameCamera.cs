@@ -41,8 +41,8 @@ public class GameCamera : NUSingletonMonoBehaviour<GameCamera>{
 		Vector2 pos = NUSingletonMonoBehaviour<GameManager>.Instance.GetMap( ).GetPositionInRoom( obj.transform.position ) * 2.0f;		
 		// The camera sits 3 units out on the side opposite the object's horizontal room offset, is
 		// raised by m_FocusDistance, and is pulled back only when the object is in the positive-y
-		// half of the room.
-		Vector3 offset = new Vector3( -(pos.x/(Mathf.Abs(pos.x)))*3.0f, m_FocusDistance, -Mathf.Max(pos.y, 0) );
+		// half of the room. An object on the centre line is framed from the left.
+		Vector3 offset = new Vector3( pos.x < 0 ? 3.0f : -3.0f, m_FocusDistance, -Mathf.Max(pos.y, 0) );
 		return obj.transform.position + offset;
 	}
 #endregion
@@ -101,7 +101,7 @@ public class GameCamera : NUSingletonMonoBehaviour<GameCamera>{
 
 			// Same framing as CalcFocusPos, but with a fixed height of 7 and the room position
 			// scaled by 4 instead of 2.
-			Vector3 offset = new Vector3( -(pos.x/(Mathf.Abs(pos.x)))*3.0f, 7, -Mathf.Max(pos.y, 0) );
+			Vector3 offset = new Vector3( pos.x < 0 ? 3.0f : -3.0f, 7, -Mathf.Max(pos.y, 0) );
 			m_targetFocalPoint = boss.transform.position;
 			m_targetCameraPos = boss.transform.position + offset;
 			

@@ -172,6 +172,8 @@ public class EnemyTests {
 		PlayerPawn player = Globals.GetPlayer();
 		Animator anim = boss.GetComponent<Animator>();
 		HitPoint hit = boss.GetComponentInChildren<HitPoint>();
+		// It stands on the room's centre line.
+		boss.transform.position = new Vector3(room.transform.position.x, boss.transform.position.y, boss.transform.position.z);
 		Vector3 at = boss.transform.position;
 
 		// The camera's intro frames the boss, held still and not yet open to hits.

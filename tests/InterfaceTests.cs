@@ -304,6 +304,12 @@ public class InterfaceTests {
 		Assert.True((camera.position - player.GetCameraPosition()).magnitude > 5);
 		World.Run(3f);
 		Assert.True((camera.position - player.GetCameraPosition()).magnitude < 0.5f);
+
+		// Another new weapon taken on the room's centre line.
+		player.Teleport(GameManager.Instance.GetMap().GetRoomPosition());
+		Collect(player, WorldObject.eWorldObj.OBJ_PICKUP_WATERBEAM);
+		World.Run(1.5f);
+		Assert.True((camera.position - player.GetCameraPosition()).magnitude > 5);
 	}
 
 	[Fact]
