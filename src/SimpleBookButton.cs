@@ -101,8 +101,8 @@ public class SimpleBookButton : MonoBehaviour
     }
 
     /// <summary>
-    /// The timer reaching 0 or below ends the use and hides the icon; the alpha pulse is taken from
-    /// the curve at the remaining time.
+    /// The timer reaching 0 or below ends the use and hides the icon, or shows the next held book;
+    /// the alpha pulse is taken from the curve at the remaining time.
     /// </summary>
     void OnBookChanged( float timer )
     {
@@ -115,6 +115,7 @@ public class SimpleBookButton : MonoBehaviour
             m_currentBook = Inventory.eInvItem.INV_NONE;
             icon.enabled = false;
             m_fader.SetState(HUDFadeButton.FadeState.FadingOut);
+            OnInventoryChanged();
         }
     }
 

@@ -149,6 +149,15 @@ public class ItemTests {
 		Assert.Equal(1f, player.GetDamageMultiplier());
 		Assert.Same(normal, fx.playerRenderer.material);
 		Assert.False(button.icon.enabled);
+
+		// A book held when the timer runs out (the debug menu adds one meanwhile) is shown and used next.
+		Stock.AddItem(Inv.INV_BLUEBOOK);
+		button.OnPressButton();
+		Stock.AddItem(Inv.INV_BLACKBOOK);
+		World.Run(16.5f);
+		Assert.True(button.icon.enabled);
+		button.OnPressButton();
+		Assert.True(player.IsStealth());
 	}
 
 	[Fact]
