@@ -58,6 +58,7 @@ public class SimpleBookButton : MonoBehaviour
         {
             m_player.RemoveOnBookChangedCallback(OnBookChanged);
         }
+        NUSingleton<Inventory>.Instance.RemoveOnChangedCallback(OnInventoryChanged);
     }
 
     /// <summary>
