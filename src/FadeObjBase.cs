@@ -17,15 +17,15 @@ public class FadeObjBase : MonoBehaviour {
 	
 	void OnEnable()
 	{
-		// The string overload of StopCoroutine only stops coroutines started by name. This
-		// StartCoroutine passes an IEnumerator, so an earlier fade is not stopped this way.
-		StopCoroutine("FadeEnumerate");
+		// The fade is started from an IEnumerator, which StopCoroutine by name cannot stop, so an
+		// earlier fade is stopped with the rest.
+		StopAllCoroutines();
 		StartCoroutine(FadeEnumerate(m_color.a, 1, false));
 	}
 	
 	public void FadeOut()
 	{
-		StopCoroutine("FadeEnumerate");
+		StopAllCoroutines();
 		StartCoroutine(FadeEnumerate(m_color.a, 0, true));
 	}
 
