@@ -191,10 +191,9 @@ public class Hearts : MonoBehaviour {
 	
 	public void Pulse()
 	{
-		// Stopping by name has no effect on a coroutine started from an IEnumerator, so earlier
-		// pulses keep running.
+		// Started by name, so that stopping by name ends an earlier pulse.
 		StopCoroutine("ScaleHeartContainers");
-		StartCoroutine(ScaleHeartContainers());
+		StartCoroutine("ScaleHeartContainers");
 	}
 
 	/// <summary>
