@@ -47,7 +47,7 @@ public class RTTIcons : MonoBehaviour
         }
 
         GameObject iconRenderer = Instantiate(iconRendererPrefab) as GameObject;
-		GameObject iconAsset = Instantiate(asset) as GameObject;
+		GameObject iconAsset = asset != null ? Instantiate(asset) as GameObject : new GameObject(tempName);
 
         iconRenderer.transform.parent = transform;
         iconAsset.transform.parent = iconRenderer.transform;
