@@ -97,6 +97,8 @@ public class RTTIcons : MonoBehaviour
         }
 
         Destroy(m_iconSource[i].asset);
+        Destroy(m_iconSource[i].texture);
+        Destroy(m_iconSource[i].material);
         m_iconSource.RemoveAt(i);
         ReorderIcons();
     }
