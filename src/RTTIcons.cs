@@ -107,7 +107,7 @@ public class RTTIcons : MonoBehaviour
     {
         for (int i = 0; i < m_iconSource.Count; ++i)
         {
-            m_iconSource[i].asset.transform.position = Vector3.zero + (iconOffset * i);
+            m_iconSource[i].asset.transform.localPosition = iconRendererPrefab.transform.position + (iconOffset * i);
         }
     }
 }
