@@ -127,11 +127,10 @@ public class TitleScreen : MonoBehaviour {
 			else if(Application.platform == RuntimePlatform.IPhonePlayer)
 			{
 				float version = -1.0f;
-				// Only the first character is parsed, so "7.1" gives 7 and a two-digit major
-				// version gives its first digit; a failed parse leaves 0, which keeps the default
-				// icon.
+				// Only the major version is parsed, so "7.1" gives 7 and "10.3" gives 10; a failed
+				// parse leaves 0, which keeps the default icon.
 				string versionString = SystemInfo.operatingSystem.Replace("iPhone OS ", string.Empty);
-				float.TryParse(versionString.Substring(0,1), out version);
+				float.TryParse(versionString.Split('.')[0], out version);
 
 				// only turn on the special icon if they are on iOS7
 				if(version > 6)
