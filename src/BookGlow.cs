@@ -23,6 +23,7 @@ public class BookGlow : MonoBehaviour {
     private class GlowObj
     {
         public GameObject mesh = null;
+        public Material mat = null;
         public GlowStateEnum state = GlowStateEnum.Off;
         /// <summary>
         /// Alpha persists across state changes, so a fade that is interrupted resumes from its
@@ -77,7 +78,7 @@ public class BookGlow : MonoBehaviour {
     
     /// <summary>
     /// A new Material copy is made each call so per-slot alpha changes do not touch the shared
-    /// asset.
+    /// asset; the slot's previous copy is destroyed.
     /// </summary>
     public void SetFan(Inventory.eInvItem item, int fan)
     {
@@ -103,6 +104,8 @@ public class BookGlow : MonoBehaviour {
         }
         // The fan index must be below the length of GlowGO, and SetupGlowObjs has to have run in
         // Start first.
+        Destroy(m_glows[fan].mat);
+        m_glows[fan].mat = mat;
         m_glows[fan].mesh.renderer.material = mat;
         m_glows[fan].SetState(GlowStateEnum.FadeIn);
     }
