@@ -94,6 +94,7 @@ public class SoundManager : NUSingletonMonoBehaviour<SoundManager>
 			if ( li.path == soundPath )
 			{
 				li.source.Stop();
+				Destroy( li.source );
 				m_loopChannels.Remove( li );
 				break;
 			}
@@ -105,6 +106,7 @@ public class SoundManager : NUSingletonMonoBehaviour<SoundManager>
 		while ( m_loopChannels.Count > 0 )
 		{
 			m_loopChannels[0].source.Stop();
+			Destroy( m_loopChannels[0].source );
 			m_loopChannels.RemoveAt( 0 );
 		}
 	}
