@@ -10,10 +10,10 @@ public class AnimateText : MonoBehaviour {
     public float delay = 0.5f;
     private int dir = 1;
 	// Use this for initialization
-	void Start ()
+	void OnEnable ()
     {
 		label = GetComponent<UILabel>();
-		// The delay is read only here, so changing it after Start has no effect.
+		// The delay is read only here, so changing it while enabled has no effect.
 		InvokeRepeating("UpdateText",0.0f,delay);
 	}
 	
