@@ -47,7 +47,7 @@ public class RTTIcons : MonoBehaviour
         }
 
         GameObject iconRenderer = Instantiate(iconRendererPrefab) as GameObject;
-		GameObject iconAsset = Instantiate(asset) as GameObject;
+		GameObject iconAsset = asset != null ? Instantiate(asset) as GameObject : new GameObject(tempName);
 
         iconRenderer.transform.parent = transform;
         iconAsset.transform.parent = iconRenderer.transform;
@@ -97,6 +97,8 @@ public class RTTIcons : MonoBehaviour
         }
 
         Destroy(m_iconSource[i].asset);
+        Destroy(m_iconSource[i].texture);
+        Destroy(m_iconSource[i].material);
         m_iconSource.RemoveAt(i);
         ReorderIcons();
     }
@@ -105,7 +107,7 @@ public class RTTIcons : MonoBehaviour
     {
         for (int i = 0; i < m_iconSource.Count; ++i)
         {
-            m_iconSource[i].asset.transform.position = Vector3.zero + (iconOffset * i);
+            m_iconSource[i].asset.transform.localPosition = iconRendererPrefab.transform.position + (iconOffset * i);
         }
     }
 }

@@ -58,6 +58,7 @@ public class SimpleBookButton : MonoBehaviour
         {
             m_player.RemoveOnBookChangedCallback(OnBookChanged);
         }
+        NUSingleton<Inventory>.Instance.RemoveOnChangedCallback(OnInventoryChanged);
     }
 
     /// <summary>
@@ -101,8 +102,8 @@ public class SimpleBookButton : MonoBehaviour
     }
 
     /// <summary>
-    /// The timer reaching 0 or below ends the use and hides the icon; the alpha pulse is taken from
-    /// the curve at the remaining time.
+    /// The timer reaching 0 or below ends the use and hides the icon, or shows the next held book;
+    /// the alpha pulse is taken from the curve at the remaining time.
     /// </summary>
     void OnBookChanged( float timer )
     {
@@ -115,6 +116,7 @@ public class SimpleBookButton : MonoBehaviour
             m_currentBook = Inventory.eInvItem.INV_NONE;
             icon.enabled = false;
             m_fader.SetState(HUDFadeButton.FadeState.FadingOut);
+            OnInventoryChanged();
         }
     }
 

@@ -44,6 +44,12 @@ public class InterfaceTests {
 		Assert.Equal(5, hearts.childCount);
 		Assert.Equal("Heart 4", hearts.GetChild(4).GetComponent<UISprite>().spriteName);
 		Assert.True(marker.width > width);
+		// Three hits at once: the hearts end on the last health, 3.5 of 5.
+		player.DoDamage(4, WeaponDamage.eWeaponElement.NONE);
+		player.DoDamage(1, WeaponDamage.eWeaponElement.NONE);
+		player.DoDamage(1, WeaponDamage.eWeaponElement.NONE);
+		World.Run(0.5f);
+		Assert.Equal(new[] { "Heart 4", "Heart 2", "Heart 0" }, new[] { 2, 3, 4 }.Select(i => hearts.GetChild(i).GetComponent<UISprite>().spriteName));
 
 		player.GetWeapon().AddMaxEnergy(1);
 		Assert.Equal(0.3333f, hud.weaponDisplay.energyBar.value, 3);
@@ -181,6 +187,15 @@ public class InterfaceTests {
 		Assert.Equal("You've found buried treasure!", Box());
 		World.Run(3.5f);
 		Assert.Null(Box());
+
+		// Weapons switched within the switch hint's 2 s delay: it is cleared and never shows.
+		using (World.Log log = new World.Log()) {
+			Collect(player, WorldObject.eWorldObj.OBJ_PICKUP_FIREBLASTER);
+			World.Run(1.5f);
+			Hud().weaponDisplay.OnPressButton();
+			World.Run(2.5f);
+			Assert.True(Box() == null && !log.Has("Exception"));
+		}
 	}
 
 	[Fact]
@@ -289,6 +304,12 @@ public class InterfaceTests {
 		Assert.True((camera.position - player.GetCameraPosition()).magnitude > 5);
 		World.Run(3f);
 		Assert.True((camera.position - player.GetCameraPosition()).magnitude < 0.5f);
+
+		// Another new weapon taken on the room's centre line.
+		player.Teleport(GameManager.Instance.GetMap().GetRoomPosition());
+		Collect(player, WorldObject.eWorldObj.OBJ_PICKUP_WATERBEAM);
+		World.Run(1.5f);
+		Assert.True((camera.position - player.GetCameraPosition()).magnitude > 5);
 	}
 
 	[Fact]
