@@ -72,7 +72,7 @@ public class BlasterCone : MonoBehaviour
         for (int i=0; i<particles.Length; i++)
         {
             if( particles[i]!=null )
-                particles[i].gameObject.SetActive(i == m_energyLevel ? true : false);
+                particles[i].gameObject.SetActive(i == m_energyLevel);
         }
     }
 
@@ -124,11 +124,11 @@ public class BlasterCone : MonoBehaviour
         float overallDist = dir.magnitude;
         dir.Normalize();
 
-        Vector3 perp = Vector3.Cross(dir, new Vector3(0, 1, 0));
+        Vector3 perp = Vector3.Cross(dir, Vector3.up);
 
         // Half-width of the opening, from the angle in degrees: a 60 degree cone 10 units long
         // allows tan(30 degrees) * 10, about 5.8 units each side.
-        float maxWidth = Mathf.Tan(m_angle * 0.5f * (1f / 180f * Mathf.PI) ) * overallDist;
+        float maxWidth = Mathf.Tan(m_angle * 0.5f * Mathf.Deg2Rad ) * overallDist;
 
         // Width grows at a fixed rate and may pass maxWidth by up to one frame's step.
         if (width < maxWidth && lifeTime > shrinkTime )
@@ -154,7 +154,7 @@ public class BlasterCone : MonoBehaviour
             delay -= Time.deltaTime;
             if (delay <= 0)
             {
-                if (particleCone == true)
+                if (particleCone)
                 {
                     SkinnedMeshRenderer[] rends = GetComponentsInChildren<SkinnedMeshRenderer>();
                     for (int i = 0; i < rends.Length; i++)
