@@ -1,11 +1,11 @@
 using UnityEngine;
 
+/// <summary>
+/// Bomb item: drops, warns warningTime seconds before the fuse ends, then hurts enemies within
+/// damageRadius.
+/// </summary>
 public class Bomb : Item
 {
-    /// <summary>
-    /// Bomb item: drops, warns warningTime seconds before the fuse ends, then hurts enemies within
-    /// damageRadius.
-    /// </summary>
     public float fuseTime = 2f;
     public float warningTime = 0.5f;
     public float damageRadius = 3f;
@@ -43,7 +43,7 @@ public class Bomb : Item
         }
 
         // Runs only once; with warningTime above fuseTime it fires on the first frame.
-        if (m_fLifeTime<warningTime && m_bDidWarning==false)
+        if (m_fLifeTime<warningTime && !m_bDidWarning)
         {
             m_bDidWarning = true;
             NUSingletonMonoBehaviour<SoundManager>.Instance.Play("Audio/sfxWarning");
