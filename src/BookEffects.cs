@@ -48,7 +48,7 @@ public class BookEffects : MonoBehaviour
 	void Start ()
 	{
 		m_player = gameObject.GetComponent<PlayerPawn> ();
-		m_player.AddOnBookChangedCallback (new OnBookChanged(this.OnBookChanged));
+		m_player.AddOnBookChangedCallback (OnBookChanged);
 		// Keep the player's own material so every effect can restore it when it ends or blinks
 		// off.
 		m_playerMaterial = playerRenderer.material;
@@ -94,7 +94,7 @@ public class BookEffects : MonoBehaviour
 
 		// The emitter is parented to the player and destroyed when the book timer reaches zero.
 		activeEffect = (GameObject)Instantiate(Resources.Load("Prefabs/Pickups/Heal Emitter"));
-		activeEffect.transform.parent = this.transform;
+		activeEffect.transform.parent = transform;
 		activeEffect.transform.localPosition = Vector3.zero;
 		activeEffect.transform.localScale = Vector3.one;
 	}
@@ -117,7 +117,7 @@ public class BookEffects : MonoBehaviour
 			playerRenderer.material = matPower;
 
 		activeEffect = (GameObject)Instantiate(Resources.Load("Prefabs/Pickups/Power Emitter"));
-		activeEffect.transform.parent = this.transform;
+		activeEffect.transform.parent = transform;
 		activeEffect.transform.localPosition = Vector3.zero;
 		activeEffect.transform.localScale = Vector3.one;
 	}
