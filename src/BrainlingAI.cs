@@ -178,7 +178,7 @@ public class BrainlingAI : BaseAI
             Vector2 roomPosition = map.GetPositionInRoom(transform.position)*3.0f;
             m_missAimVect = new Vector3(m_enemy.transform.position.x - roomPosition.x, m_enemy.transform.position.y, m_enemy.transform.position.z - roomPosition.y);
             // Random.Range on ints excludes the upper bound, so each offset is -2, -1, 0 or 1.
-            m_missAimVect += new Vector3((float)Random.Range(-2,2),0, (float)Random.Range(-2,2));
+            m_missAimVect += new Vector3(Random.Range(-2,2),0, Random.Range(-2,2));
             m_enemy.RotateTo(m_missAimVect);
          }
 

@@ -310,7 +310,7 @@ public class BrainlingBallAI : BaseAI
       spawnLocation.Normalize();
       spawnLocation *= BALL_RADIUS + 0.2f;
 
-      enemy.transform.position = new Vector3(transform.position.x, transform.position.y, transform.position.z) + spawnLocation;
+      enemy.transform.position = transform.position + spawnLocation;
       room.AddEnemy(enemy);
       // The new minion waits HIT_DELAY (1 s) before acting.
       enemy.GetComponent<JarlessAI>().SetDelay(HIT_DELAY);
@@ -321,7 +321,7 @@ public class BrainlingBallAI : BaseAI
       damageSum += amount;
       // Roll time follows the health fraction, floored at 0.6; for example, 30 of 100 health gives
       // 0.6 and 80 of 100 gives 0.8.
-      m_fWalkTime = Mathf.Max(0.6f, (float)m_enemy.GetHealth()/(float)m_enemy.GetMaxHealth());
+      m_fWalkTime = Mathf.Max(0.6f, (float)m_enemy.GetHealth()/m_enemy.GetMaxHealth());
       // Damage builds up across hits; once the total passes 5 it resets and starts the shake and
       // jump attack.
       if (damageSum > 5)

@@ -153,7 +153,7 @@ public class BrainmandoAI : BaseAI
             Map map = GameManager.Instance.GetMap();
 				Vector2 roomPosition = map.GetPositionInRoom(transform.position)*3.0f;
             m_missAimVect = new Vector3(m_enemy.transform.position.x - roomPosition.x, m_enemy.transform.position.y, m_enemy.transform.position.z - roomPosition.y);
-            m_missAimVect += new Vector3((float)Random.Range(-2,2),0, (float)Random.Range(-2,2));
+            m_missAimVect += new Vector3(Random.Range(-2,2),0, Random.Range(-2,2));
             m_enemy.RotateTo(m_missAimVect);
          }
 

@@ -23,7 +23,7 @@ public class BumpAI : BaseAI
          {
             // Int Random.Range(-5,5) gives offsets from -5 to 4; this fires only when the
             // countdown crosses zero, every 2 seconds after the first 0.5 s.
-            GetComponent<Enemy>().MoveToward((GetComponent<Rigidbody>().position) +  new Vector3(Random.Range(-5,5), Random.Range(0,0), Random.Range(-5,5)));
+            GetComponent<Enemy>().MoveToward(GetComponent<Rigidbody>().position +  new Vector3(Random.Range(-5,5), 0, Random.Range(-5,5)));
             MoveDelay = 2.0f;
          }
       }

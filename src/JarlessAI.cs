@@ -46,7 +46,7 @@ public class JarlessAI : BaseAI
 		GetComponent<Enemy>().MoveTo(gameObject.GetComponent<Rigidbody>().position, 0);
 		GetComponent<Enemy>().RotateTo(gameObject.GetComponent<Rigidbody>().position + offset);
 
-		gameObject.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 0);
+		gameObject.GetComponent<Rigidbody>().velocity = Vector3.zero;
 	}
 	
 	public void SetDelay( float d )
@@ -88,9 +88,9 @@ public class JarlessAI : BaseAI
 				// Integer Range excludes the maximum, so each axis is -5 to 4; an all-zero result
 				// stays zero after Normalize.
 				offset = new Vector3(
-					(float)Random.Range(-5, 5),
-					(float)Random.Range(0, 0),
-					(float)Random.Range(-5, 5));
+					Random.Range(-5, 5),
+					0,
+					Random.Range(-5, 5));
 
 				offset.y = 0;
 				offset.Normalize();
@@ -164,9 +164,9 @@ public class JarlessAI : BaseAI
 			// After a collision it heads away along the contact normal with a little sideways
 			// jitter, and walks on the next frame.
 			offset = collider.contacts[0].normal + new Vector3(
-				(float)Random.Range(-0.1f, 0.1f),
-				(float)Random.Range(0, 0),
-				(float)Random.Range(-0.1f, 0.1f));
+				Random.Range(-0.1f, 0.1f),
+				0,
+				Random.Range(-0.1f, 0.1f));
 			offset.y = 0;
 			Stop();
 			m_nextState = eState.WALKING;
