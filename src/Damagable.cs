@@ -11,7 +11,7 @@ public class Damagable : MonoBehaviour
 	
 	public virtual bool IsDamagable()
 	{
-		return this.IsDamagable( WeaponDamage.eWeaponElement.NONE );
+		return IsDamagable( WeaponDamage.eWeaponElement.NONE );
 	}
 	
 	public virtual bool IsDamagable( WeaponDamage.eWeaponElement element )

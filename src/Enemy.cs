@@ -44,8 +44,7 @@ public class Enemy : Pawn
 	
 	public static Enemy Create(string assetPath)
 	{
-		Enemy enemy = Instantiate(Resources.Load<Enemy>(assetPath)) as Enemy;
-		return enemy;
+		return Instantiate(Resources.Load<Enemy>(assetPath)) as Enemy;
 	}
 	
 	protected override void Awake()
@@ -102,7 +101,7 @@ public class Enemy : Pawn
 	{
 		m_spawnPoint = spawn;
 		m_origScale = gameObject.transform.localScale * m_fScaleCheat;
-		gameObject.transform.localScale = new Vector3(0,0,0);
+		gameObject.transform.localScale = Vector3.zero;
 		// Attack barks go through EnemyVoice, so spawns close together may stay silent.
 		if( attackSounds.Count > 0 )
 		{
@@ -118,7 +117,7 @@ public class Enemy : Pawn
 		if( other.gameObject.GetComponent<CollisionTypes>() == null ||
 			other.gameObject.GetComponent<CollisionTypes>().bEnemy )
 		{
-			gameObject.GetComponent<Rigidbody>().AddForce(new Vector3(0.0f, 0f, 0f), ForceMode.VelocityChange);
+			gameObject.GetComponent<Rigidbody>().AddForce(Vector3.zero, ForceMode.VelocityChange);
 			m_origPos = gameObject.transform.position;
 		}
 		
@@ -247,7 +246,7 @@ public class Enemy : Pawn
 		{
 			int numeral = Mathf.Min(damage, 10);
 			string hitSprite = "UI/hit"+numeral;
-			GameObject hit = HitSprite.Create(hitSprite, transform.position + new Vector3(0, collider.bounds.extents.y * 2, 0));
+			HitSprite.Create(hitSprite, transform.position + new Vector3(0, collider.bounds.extents.y * 2, 0));
 		}
 		base.DoDamage(amount, element);
 		if( m_ai != null ) m_ai.Damage( amount );
