@@ -36,7 +36,7 @@ public class EnemyProjectile : Projectile
 	{
 		HitPoint hp = other.GetComponent<HitPoint>();
 		// Hits on boss hit points are ignored, so enemy shots never damage a boss.
-		if( hp == false ) 
+		if( !hp ) 
 		{
 			base.OnTriggerEnter(other);
 		}
@@ -55,13 +55,13 @@ public class EnemyProjectile : Projectile
 			
 			// On a sine path the projectile explodes once it first dips below its start height, at
 			// about pi times sinLength seconds.
-			if( pos.y < origY && m_bNotified == false )
+			if( pos.y < origY && !m_bNotified )
 			{
 				NotifyExplode();
 			}
 		}
 		
-		if( m_bPlayerSeeking && player.IsStealth() == false)
+		if( m_bPlayerSeeking && !player.IsStealth())
 		{
 			var playerdir = player.transform.position - transform.position;
 			playerdir.Normalize();
@@ -90,9 +90,9 @@ public class EnemyProjectile : Projectile
 		// the room in both axes, and the room has spare capacity.
 		if( projectileSpawn != null && Mathf.Abs(pos.y) < 0.9 && Mathf.Abs(pos.x) < 0.9 && projectileSpawn.GetComponent<Enemy>() != null && room.RemainingEnemyCapacity() > 0 )
 		{
-			var temp = Instantiate(projectileSpawn) as GameObject;
-			temp.transform.position = gameObject.transform.position;
-			room.AddEnemy(temp.GetComponent<Enemy>());
+			var spawned = Instantiate(projectileSpawn) as GameObject;
+			spawned.transform.position = gameObject.transform.position;
+			room.AddEnemy(spawned.GetComponent<Enemy>());
 		}
 	}
 }
