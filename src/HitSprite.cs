@@ -33,7 +33,7 @@ public class HitSprite : MonoBehaviour {
     kSprite.AddComponent<SpriteRenderer>();
     kSprite.GetComponent<HitSprite>().m_speed = speed;
     
-    Texture t = Resources.Load(name) as Texture2D;
+    Texture2D t = Resources.Load(name) as Texture2D;
     if (t == null)
     {
       // Silent failures will be better.  Non destructive and nobody needs to know besides developers
@@ -41,16 +41,15 @@ public class HitSprite : MonoBehaviour {
       kSprite.GetComponent<HitSprite>().lifeTime = 0;
       return null;
     }
-    Sprite kNewSprite = new Sprite();
-    kNewSprite = Sprite.Create((t as Texture2D), new Rect(0, 0, t.width, t.height), new Vector2(.5f, .5f));
+    Sprite kNewSprite = Sprite.Create(t, new Rect(0, 0, t.width, t.height), new Vector2(.5f, .5f));
 
     SpriteRenderer sr = kSprite.GetComponent<SpriteRenderer>();
     sr.sprite = kNewSprite;
-    // Uses the main camera's local rotation, which equals its world rotation only when the camera
-    // has no parent.
     kSprite.transform.localScale = new Vector3(.6f, .6f, .6f);
     kSprite.transform.position = pos;
     // Always roll so we are flat to the camera.  Avoid shader complications
+    // Uses the main camera's local rotation, which equals its world rotation only when the camera
+    // has no parent.
     kSprite.transform.rotation =  Camera.main.transform.localRotation;
 
     return kSprite;
@@ -67,7 +66,7 @@ public class HitSprite : MonoBehaviour {
     lifeTime -= Time.deltaTime;
     if (lifeTime <= 0)
     {
-      GameObject.Destroy(this.gameObject);
+      Destroy(gameObject);
     }
   }
 }
