@@ -1,11 +1,11 @@
 using UnityEngine;
 
+/// <summary>
+/// Boss that walks toward the player's nav cell, then attacks, charges and, if a charge hits a
+/// non-player, is stunned before walking again.
+/// </summary>
 public class MegalingAI : BaseAI
 {
-    /// <summary>
-    /// Boss that walks toward the player's nav cell, then attacks, charges and, if a charge hits a
-    /// non-player, is stunned before walking again.
-    /// </summary>
     private const float CHARGE_TIME = 3f;
     private const float DAMAGE_RADIUS = 8f;
     private const float STUN_TIME = 4f;
@@ -69,7 +69,7 @@ public class MegalingAI : BaseAI
 
     private void Update()
     {
-        if( m_bEnabled==false )
+        if( !m_bEnabled )
         {
             return;
         }
@@ -112,7 +112,7 @@ public class MegalingAI : BaseAI
             return;
         }
 
-        if( m_bDoingIntro==true )
+        if( m_bDoingIntro )
         {
             return;
         }
@@ -156,7 +156,7 @@ public class MegalingAI : BaseAI
 
         Room currentRoom = NUSingletonMonoBehaviour<GameManager>.Instance.GetMap().GetCurrentRoom();
 
-        if( m_player.IsStealth()==false )
+        if( !m_player.IsStealth() )
         {
             m_iGridIndex = currentRoom.GetPlayerNavIndex();
         }
@@ -168,7 +168,7 @@ public class MegalingAI : BaseAI
         }
 
         // Loops until a usable cell is found; if no cell in 0..46 is usable this never returns.
-        while( NUSingletonMonoBehaviour<GameManager>.Instance.GetMap().navigation.IsUsable(m_iGridIndex)==false )
+        while( !NUSingletonMonoBehaviour<GameManager>.Instance.GetMap().navigation.IsUsable(m_iGridIndex) )
         {
             m_iGridIndex = Random.Range(0, 47);
         }
@@ -272,20 +272,20 @@ public class MegalingAI : BaseAI
 
                 // A charge needs a visible target; with a stealthed player the boss goes straight
                 // back to walking.
-                if (m_player.IsStealth() == false)
+                if (!m_player.IsStealth())
                 {
                     StopAnims();
                     NUSingletonMonoBehaviour<SoundManager>.Instance.Play("Audio/sfxBossFinalHit");
                     m_enemy.SetAnim("bCharging",true);
 
-                    m_fChargeTime = 3f;
+                    m_fChargeTime = CHARGE_TIME;
 
                     Vector3 dir = m_player.transform.position - m_enemy.transform.position;
                     dir.Normalize();
                     // The charge always covers 30 units toward where the player was when it began,
                     // over 3 seconds, without tracking them after.
                     dir *= 30f;
-                    m_enemy.MoveTo(m_enemy.transform.position + dir, 3f);
+                    m_enemy.MoveTo(m_enemy.transform.position + dir, CHARGE_TIME);
 
                     m_state = eState.CHARGING;
                 }
@@ -304,7 +304,7 @@ public class MegalingAI : BaseAI
                 NUSingletonMonoBehaviour<SoundManager>.Instance.Play("Audio/sfxLanding");
                 m_enemy.SetAnim("bStunned",true);
 
-                m_fStunTime = 4f;
+                m_fStunTime = STUN_TIME;
                 m_state = eState.STUNNED;
                 break;
         }
@@ -387,7 +387,7 @@ public class MegalingAI : BaseAI
         NUSingletonMonoBehaviour<SoundManager>.Instance.Play("Audio/sfxBossScreamShort");
 
         ////Easiest implementation possible of faster attacking as we hurt you
-        m_fWalkTime = Mathf.Max(0.6f, (float)m_enemy.GetHealth() / (float)m_enemy.GetMaxHealth());
+        m_fWalkTime = Mathf.Max(0.6f, (float)m_enemy.GetHealth() / m_enemy.GetMaxHealth());
     }
 
     private void ImpactStop()

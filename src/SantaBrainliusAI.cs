@@ -1,11 +1,11 @@
 using UnityEngine;
 
+/// <summary>
+/// Boss like MegalingAI, but its attack is a 6.2-second shooting sweep before the charge, and a
+/// stun leads to ATTACKING.
+/// </summary>
 public class SantaBrainliusAI : BaseAI
 {
-    /// <summary>
-    /// Boss like MegalingAI, but its attack is a 6.2-second shooting sweep before the charge, and a
-    /// stun leads to ATTACKING.
-    /// </summary>
     private const float TURN_RATE = 2f;
     private const float CHARGE_TIME = 3f;
     private const float DAMAGE_RADIUS = 8f;
@@ -77,7 +77,7 @@ public class SantaBrainliusAI : BaseAI
 
     private void Update()
     {
-        if (m_bEnabled == false)
+        if (!m_bEnabled)
         {
             return;
         }
@@ -118,7 +118,7 @@ public class SantaBrainliusAI : BaseAI
             return;
         }
 
-        if (m_bDoingIntro == true)
+        if (m_bDoingIntro)
         {
             return;
         }
@@ -156,7 +156,7 @@ public class SantaBrainliusAI : BaseAI
 
         Room currentRoom = NUSingletonMonoBehaviour<GameManager>.Instance.GetMap().GetCurrentRoom();
 
-        if (m_player.IsStealth() == false)
+        if (!m_player.IsStealth())
         {
             m_iGridIndex = currentRoom.GetPlayerNavIndex();
         }
@@ -168,7 +168,7 @@ public class SantaBrainliusAI : BaseAI
         }
 
         // Loops until a usable cell is found; if no cell in 0..46 is usable this never returns.
-        while (NUSingletonMonoBehaviour<GameManager>.Instance.GetMap().navigation.IsUsable(m_iGridIndex) == false)
+        while (!NUSingletonMonoBehaviour<GameManager>.Instance.GetMap().navigation.IsUsable(m_iGridIndex))
         {
             m_iGridIndex = Random.Range(0, 47);
         }
@@ -186,10 +186,9 @@ public class SantaBrainliusAI : BaseAI
     {
         if (m_fShootTime > 0)
         {
-            Vector3 enemyTarget;
             // Aims at a point 4 units away that circles the boss as the timer runs down; the
             // radius only fixes the direction.
-            enemyTarget = m_enemy.transform.position + new Vector3(Mathf.Sin(m_fShootTime * 2), 0, Mathf.Cos(m_fShootTime * 2)) * 4f;
+            Vector3 enemyTarget = m_enemy.transform.position + new Vector3(Mathf.Sin(m_fShootTime * 2), 0, Mathf.Cos(m_fShootTime * 2)) * 4f;
 
             m_enemy.RotateTo(enemyTarget);
 
@@ -285,20 +284,20 @@ public class SantaBrainliusAI : BaseAI
 
                 // A charge needs a visible target; with a stealthed player the boss goes back to
                 // walking.
-                if (m_player.IsStealth() == false)
+                if (!m_player.IsStealth())
                 {
                     StopAnims();
                     NUSingletonMonoBehaviour<SoundManager>.Instance.Play("Audio/sfxSantaCharge");
                     m_enemy.SetAnim("bCharging", true);
 
-                    m_fChargeTime = 3f;
+                    m_fChargeTime = CHARGE_TIME;
 
                     Vector3 dir = m_player.transform.position - m_enemy.transform.position;
                     dir.Normalize();
                     // The charge always covers 30 units toward where the player was when it began,
                     // over 3 seconds.
                     dir *= 30f;
-                    m_enemy.MoveTo(m_enemy.transform.position + dir, 3f);
+                    m_enemy.MoveTo(m_enemy.transform.position + dir, CHARGE_TIME);
 
                     m_state = eState.CHARGING;
                 }
@@ -323,7 +322,7 @@ public class SantaBrainliusAI : BaseAI
                 NUSingletonMonoBehaviour<SoundManager>.Instance.Play("Audio/sfxLanding");
                 m_enemy.SetAnim("bStunned", true);
 
-                m_fStunTime = 4f;
+                m_fStunTime = STUN_TIME;
                 m_state = eState.STUNNED;
                 break;
         }
@@ -395,7 +394,7 @@ public class SantaBrainliusAI : BaseAI
         NUSingletonMonoBehaviour<SoundManager>.Instance.Play("Audio/sfxSantaHit", Random.Range(0.8f, 1.1f));
 
         ////Easiest implementation possible of faster attacking as we hurt you
-        m_fWalkTime = Mathf.Max(0.6f,(float)m_enemy.GetHealth()/(float)m_enemy.GetMaxHealth());
+        m_fWalkTime = Mathf.Max(0.6f,(float)m_enemy.GetHealth()/m_enemy.GetMaxHealth());
 
     }
 
