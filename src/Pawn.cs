@@ -23,8 +23,8 @@ public class Pawn : WorldObject {
     protected Vector3 m_moveVec;
     protected float m_fWalkTime;
     protected float m_fPostWalkTime;
-    protected float m_fWalkSpeed = 4.0f;
-    protected float m_fRotRate = 10.0f;
+    protected float m_fWalkSpeed = WALK_RATE;
+    protected float m_fRotRate = ROT_RATE;
     protected float m_fOrigWalkTime;
     protected Vector3 m_origPos;
     protected bool m_bAbsoluteMove;
@@ -48,7 +48,7 @@ public class Pawn : WorldObject {
     protected float m_fFallingTimer = 1.0f;
 
     public List<string> HitSounds;
-    private System.DateTime m_lastHitTime;
+    private DateTime m_lastHitTime;
     public List<string> deathSounds;
 
     protected int soundPriority;
@@ -68,7 +68,7 @@ public class Pawn : WorldObject {
         m_rotFrom = gameObject.transform.rotation;
         m_rotTo = gameObject.transform.rotation;
         m_iMaxHealth = m_iHealth;
-        m_lastHitTime = System.DateTime.Now;
+        m_lastHitTime = DateTime.Now;
     }
 
     void Start ()
@@ -102,12 +102,12 @@ public class Pawn : WorldObject {
     public override void DoDamage(int amount, WeaponDamage.eWeaponElement element)
     {
         m_iHealth -= amount;
-        DateTime currentTime = System.DateTime.Now;
+        DateTime currentTime = DateTime.Now;
         TimeSpan duration = currentTime.Subtract(m_lastHitTime);
         // Hit sounds play at most once every half second and never on the killing hit.
         if (( m_iHealth > 0 ) && ( HitSounds.Count > 0 ) && duration.TotalSeconds > 0.5)
         {
-            m_lastHitTime = System.DateTime.Now;
+            m_lastHitTime = DateTime.Now;
             NUSingletonMonoBehaviour<SoundManager>.Instance.Play(HitSounds[UnityEngine.Random.Range(0, HitSounds.Count)], VoicePitch + UnityEngine.Random.Range(-0.1f, 0.1f));
         }
 
@@ -154,15 +154,13 @@ public class Pawn : WorldObject {
         m_weapon = null;
 
         // Falling pawns already played a death sound in DoFall, so it is not repeated here.
-        if ( deathSounds.Count > 0 && m_bFalling == false ) {
-            {
-                int selectedSound = UnityEngine.Random.Range( 0, deathSounds.Count );
-                NUSingletonMonoBehaviour<SoundManager>.Instance.Play(deathSounds[selectedSound], VoicePitch + UnityEngine.Random.Range(-0.1f, 0.1f), Mathf.Max(0, 50-soundPriority));
+        if ( deathSounds.Count > 0 && !m_bFalling ) {
+            int selectedSound = UnityEngine.Random.Range( 0, deathSounds.Count );
+            NUSingletonMonoBehaviour<SoundManager>.Instance.Play(deathSounds[selectedSound], VoicePitch + UnityEngine.Random.Range(-0.1f, 0.1f), Mathf.Max(0, 50-soundPriority));
 
-                if (m_bInstantKill)
-                {
-                    NUSingletonMonoBehaviour<SoundManager>.Instance.Play("Audio/Brainling/SFXBrainlingInstantKill01");
-                }
+            if (m_bInstantKill)
+            {
+                NUSingletonMonoBehaviour<SoundManager>.Instance.Play("Audio/Brainling/SFXBrainlingInstantKill01");
             }
         }
     }
@@ -207,7 +205,7 @@ public class Pawn : WorldObject {
 
     protected virtual void DoneMoving()
     {
-        m_moveVec = new Vector3( 0.0f, 0.0f, 0.0f );
+        m_moveVec = Vector3.zero;
         m_fWalkTime = 0.0f;
         GetComponent<Rigidbody>().velocity = Vector3.zero;
         m_bAbsoluteMove = false;
