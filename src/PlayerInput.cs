@@ -22,9 +22,9 @@ public class PlayerInput : NUSingletonMonoBehaviour<PlayerInput> {
 
     public void Init(PlayerPawn player)
     {
-		this.m_player = player;
-        this.m_iMode = eMode.NONE;
-        this.m_bMovingPlayer = false;
+		m_player = player;
+        m_iMode = eMode.NONE;
+        m_bMovingPlayer = false;
     }
 
 	public void Disable() {
@@ -56,12 +56,12 @@ public class PlayerInput : NUSingletonMonoBehaviour<PlayerInput> {
 		
 		// Runs once per disable: cancels any drag in progress, and the forced flag stops the
 		// release from moving or shooting.
-		if( m_bWasEnabled && m_bEnabled == false ) {
+		if( m_bWasEnabled && !m_bEnabled ) {
 			m_bWasEnabled = false;
 			ForceUnTouch();
 		}
 		
-		if( m_bEnabled == false ) {
+		if( !m_bEnabled ) {
 			return;
 		}
 		// A touch that starts on interface stays GUIHIT until all fingers lift, so it never
@@ -235,17 +235,16 @@ public class PlayerInput : NUSingletonMonoBehaviour<PlayerInput> {
 
     private Vector3 ScreenToWorld(Vector2 screenPos)
     {
-        int blockMask = 1 << 9;
+        int blockMask = 1 << Globals.LAYER_FLOOR;
 
         RaycastHit blockHit;
         Ray blockRay = Camera.main.ScreenPointToRay(screenPos);
-        // Layer 9 surfaces take the target point when hit; otherwise the point is placed 16 units
+        // Floor surfaces take the target point when hit; otherwise the point is placed 16 units
         // past the near clip plane and flattened to the pawn's height.
         Physics.Raycast(blockRay, out blockHit, 100f, blockMask);
         if (blockHit.collider != null)
         {
-            Vector3 blockPos = blockHit.point;
-            return blockPos;
+            return blockHit.point;
         }
         else
         {
@@ -257,7 +256,7 @@ public class PlayerInput : NUSingletonMonoBehaviour<PlayerInput> {
 
     private bool HitPlayer(Vector2 screenPos)
     {
-        int mask = 1 << 8;
+        int mask = 1 << Globals.LAYER_PLAYER;
 
         RaycastHit hit;
         Ray ray = Camera.main.ScreenPointToRay(screenPos);
@@ -289,8 +288,8 @@ public class PlayerInput : NUSingletonMonoBehaviour<PlayerInput> {
 
     private bool HitGUI(Vector2 screenPos)
     {
-        int nLayerMaskGui2D = 1 << 11;
-        int nLayerMaskGui3D = 1 << 12;
+        int nLayerMaskGui2D = 1 << Globals.LAYER_HUD;
+        int nLayerMaskGui3D = 1 << Globals.LAYER_GLOBALUI;
         int nCombinedMask = nLayerMaskGui2D | nLayerMaskGui3D;
         RaycastHit hit;
 
