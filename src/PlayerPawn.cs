@@ -11,6 +11,10 @@ public delegate void OnBookChanged(float timer);
 /// </summary>
 public delegate void OnWeaponChanged(Weapon.eWeapon weapon);
 
+/// <summary>
+/// Player pawn: follows touch input to move and aim, holds one equipped weapon outside the
+/// inventory, steers the camera between rooms and runs timed book power-ups.
+/// </summary>
 public class PlayerPawn : Pawn
 {
 	private const eMoveAngle m_MovementAngle = eMoveAngle.FREE;
@@ -90,8 +94,7 @@ public class PlayerPawn : Pawn
 
 	public static PlayerPawn Create(string assetPath)
 	{
-		PlayerPawn obj = Instantiate(Resources.Load<PlayerPawn>(assetPath));
-		return obj;
+		return Instantiate(Resources.Load<PlayerPawn>(assetPath));
 	}
 
 	protected override void Awake()
@@ -100,8 +103,6 @@ public class PlayerPawn : Pawn
 
 		NUSingleton<Inventory>.Instance.AddOnChangedCallback(OnInventoryChanged);
 
-		// Player pawn: follows touch input to move and aim, holds one equipped weapon outside the
-		// inventory, steers the camera between rooms and runs timed book power-ups.
 		bPlayer = true;
 		bEnemy = false;
 
@@ -153,7 +154,7 @@ public class PlayerPawn : Pawn
 
 		gameObject.transform.position = loc;
 		m_lastFramePos = transform.position;
-		m_moveVec = new Vector3(0, 0, 0);
+		m_moveVec = Vector3.zero;
 		m_cameraOffset = CAMERA_OFFSET;
 		m_targetCameraOffset = CAMERA_OFFSET;
 		bConfigured = true;
@@ -180,7 +181,7 @@ public class PlayerPawn : Pawn
 
 		// If the item is missing, a log line is written and nothing is attached; the outgoing
 		// weapon is already back in the inventory.
-		PlayerWeapon newWeapon = (PlayerWeapon)(NUSingleton<Inventory>.Instance.GetItem((Inventory.eInvItem)weapon));
+		PlayerWeapon newWeapon = (PlayerWeapon)NUSingleton<Inventory>.Instance.GetItem((Inventory.eInvItem)weapon);
 		if(newWeapon == null)
 		{
 			Debug.Log("Could not find : " + weapon + " in the inventory");
@@ -218,18 +219,18 @@ public class PlayerPawn : Pawn
 	{
 		// The focal target is rebuilt from zero every frame, so the terms added below never build
 		// up.
-		m_cameraFocalTarget = new Vector3(0, 0, 0);
+		m_cameraFocalTarget = Vector3.zero;
 
 		Map map = NUSingletonMonoBehaviour<GameManager>.Instance.GetMap();
 
-		Vector2 roomPos = new Vector2(0, 0);
+		Vector2 roomPos = Vector2.zero;
 
 		if(map)
 		{
 			roomPos = map.GetPositionInRoom(transform.position);
 		}
 
-		if(map && m_bAbsoluteMove == false && m_bExiting == false && m_bNewRoom == false)
+		if(map && !m_bAbsoluteMove && !m_bExiting && !m_bNewRoom)
 		{
 			SetPlayerCameraTarget(roomPos);
 		}
@@ -344,7 +345,7 @@ public class PlayerPawn : Pawn
 		//that weapon, you'll have 2 instances of it in the inventory
 
 		//skip this if were not running because the inventory stuff is only kept track of during the game
-		if(NUSingletonMonoBehaviour<GameManager>.Instance.GetRunning() == false)
+		if(!NUSingletonMonoBehaviour<GameManager>.Instance.GetRunning())
 		{
 			return;
 		}
@@ -376,7 +377,7 @@ public class PlayerPawn : Pawn
 		CleanInventory();
 
 		// The camera is frozen while falling, and stays off until Configure has set the offsets.
-		if(m_bFalling == false && bConfigured)
+		if(!m_bFalling && bConfigured)
 		{
 			CalculateCamera();
 		}
@@ -390,7 +391,7 @@ public class PlayerPawn : Pawn
 			}
 			else
 			{
-				transform.localScale = new Vector3(0, 0, 0);
+				transform.localScale = Vector3.zero;
 			}
 		}
 
@@ -525,7 +526,7 @@ public class PlayerPawn : Pawn
 			{
 				// The stealth outro sound plays once when under 1.4 s remain; UseItem resets the
 				// flag for the next book.
-				if(m_bPlayedStealthOff == false && m_stealthTimer < 1.4f)
+				if(!m_bPlayedStealthOff && m_stealthTimer < 1.4f)
 				{
 					NUSingletonMonoBehaviour<SoundManager>.Instance.Play("Audio/sfxSlomoOutro", 1.0f, 10);
 					m_bPlayedStealthOff = true;
@@ -593,18 +594,18 @@ public class PlayerPawn : Pawn
 		float forwardsSpeed = 55;
 		float sidewaysSpeed = 55;
 
-		Vector3 m_travelDirection = transform.position - m_lastFramePos;
+		Vector3 travelDirection = transform.position - m_lastFramePos;
 
 		Vector3 vForward = transform.rotation * Vector3.forward;
 		Vector3 vSideway = transform.rotation * Vector3.left;
 
 		// Movement below 0.1 units per frame along an axis counts as zero, so tiny jitter does not
 		// start the walk blend.
-		Vector3 vForwardVel = Vector3.Project( m_travelDirection, vForward );
-		Vector3 vSidewayVel = Vector3.Project( m_travelDirection, vSideway );
+		Vector3 vForwardVel = Vector3.Project( travelDirection, vForward );
+		Vector3 vSidewayVel = Vector3.Project( travelDirection, vSideway );
 
-		float forwardVel = Vector3.Dot( m_travelDirection.normalized, vForward );
-		float sidewaysVel = Vector3.Dot( m_travelDirection.normalized, vSideway );
+		float forwardVel = Vector3.Dot( travelDirection.normalized, vForward );
+		float sidewaysVel = Vector3.Dot( travelDirection.normalized, vSideway );
 
 		float forward = forwardVel;
 		if( vForwardVel.magnitude < 0.1f )
@@ -661,9 +662,8 @@ public class PlayerPawn : Pawn
 		PlayerPrefs.SetInt( "health", m_iHealth );
 		NUSingletonMonoBehaviour<HUD>.Instance.health = m_iHealth;
 
-		//do blood effect, just fade out blood
-		BookEffects blood = GetComponent<BookEffects>();
-		blood.Damaged();
+		BookEffects bookEffects = GetComponent<BookEffects>();
+		bookEffects.Damaged();
 	}
 
 	public void ExitingRoom(Globals.eDirection dir)
@@ -691,7 +691,7 @@ public class PlayerPawn : Pawn
 	{
 		// The delay is set to zero so the first warning in the final 3 s plays at once.
 		m_fBookExpireDelay = 0;
-		BookEffects blood = GetComponent<BookEffects>();
+		BookEffects bookEffects = GetComponent<BookEffects>();
 
 		NUSingletonMonoBehaviour<SoundManager>.Instance.Play("Audio/sfxBookUse");
 		TutorialManager.BookUsed();
@@ -705,7 +705,7 @@ public class PlayerPawn : Pawn
 			m_bDoublePower = true;
 			NUSingletonMonoBehaviour<SoundManager>.Instance.Play("Audio/sfxShieldPowerup", 1.0f, 10);
 
-			blood.Power();
+			bookEffects.Power();
 		}
 		else if(item == Inventory.eInvItem.INV_GREENBOOK)
 		{
@@ -715,14 +715,14 @@ public class PlayerPawn : Pawn
 			m_speedTimer = 20.0f;
 			NUSingletonMonoBehaviour<SoundManager>.Instance.Play("Audio/sfxPocketProtectorOn", 1.0f, 10);
 
-			blood.Speed();
+			bookEffects.Speed();
 		}
 		else if(item == Inventory.eInvItem.INV_BLUEBOOK)
 		{
 			m_healTimer = 1.0f;
 			m_healPoints = 0;
 
-			blood.Heal();
+			bookEffects.Heal();
 		}
 		else if(item == Inventory.eInvItem.INV_BLACKBOOK)
 		{
@@ -731,7 +731,7 @@ public class PlayerPawn : Pawn
 			m_stealthTimer = 20.0f;
 			NUSingletonMonoBehaviour<SoundManager>.Instance.Play("Audio/sfxSlomoIntro", 1.0f, 10);
 
-			blood.Stealth();
+			bookEffects.Stealth();
 		}
 	}
 
@@ -750,7 +750,7 @@ public class PlayerPawn : Pawn
 
 		if(moveTime < 0.05)
 		{
-			m_moveVec = new Vector3(0, 0, 0);
+			m_moveVec = Vector3.zero;
 			return false;
 		}
 
@@ -805,7 +805,7 @@ public class PlayerPawn : Pawn
 		// Objects with no CollisionTypes, or with bPlayer set, stop the momentum move.
 		if(other.gameObject.GetComponent<CollisionTypes>() == null || other.gameObject.GetComponent<CollisionTypes>().bPlayer)
 		{
-			m_moveVec = new Vector3(0, 0, 0);
+			m_moveVec = Vector3.zero;
 			GetComponent<Rigidbody>().velocity = m_moveVec;
 		}
 	}
@@ -875,7 +875,7 @@ public class PlayerPawn : Pawn
 			}
 			else
 			{
-				m_fRotRate = 10.0f;
+				m_fRotRate = ROT_RATE;
 				Vector3 point = WorldToMoveLoc( loc ) - gameObject.transform.position;
 				point.Normalize();
 				m_selectorVect = loc + point;
@@ -931,7 +931,7 @@ public class PlayerPawn : Pawn
 
 		// The check on isInstanceNull stops the inventory singleton from being created again
 		// during teardown.
-		if(NUSingleton<Inventory>.isInstanceNull == false)
+		if(!NUSingleton<Inventory>.isInstanceNull)
 		{
 			NUSingleton<Inventory>.Instance.RemoveOnChangedCallback(OnInventoryChanged);
 		}
