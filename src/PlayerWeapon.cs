@@ -30,14 +30,7 @@ public class PlayerWeapon : Weapon
 		
 		// The flag is written on every Configure so a weapon swap never keeps the previous
 		// weapon's input mode.
-		if (m_weaponDamage.ShootOnTouchDown())
-		{
-			NUSingletonMonoBehaviour<PlayerInput>.Instance.shootOnTouchDown = true;
-		}
-		else
-		{
-			NUSingletonMonoBehaviour<PlayerInput>.Instance.shootOnTouchDown = false;
-		}
+		NUSingletonMonoBehaviour<PlayerInput>.Instance.shootOnTouchDown = m_weaponDamage.ShootOnTouchDown();
 		
 		NUSingletonMonoBehaviour<AwardTracker>.Instance.LogEvent(GetName().ToUpper());
 	}
@@ -98,7 +91,7 @@ public class PlayerWeapon : Weapon
 		Pickup pickup = Pickup.Create(WeaponPickup);
 		
 		if(pickup) {
-			pickup.transform.position = this.transform.position;
+			pickup.transform.position = transform.position;
 			pickup.CanSuckUp(false);
 		}
 	}

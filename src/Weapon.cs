@@ -132,7 +132,7 @@ public class Weapon : Item
         if (shootSound != string.Empty)
         {
             // Pitch rises 0.2 per energy level over a base of 0.7 to 0.8.
-            NUSingletonMonoBehaviour<SoundManager>.Instance.Play(shootSound, (UnityEngine.Random.Range(0f, 0.1f) + 0.7f + (m_energyLevel * 0.2f)));
+            NUSingletonMonoBehaviour<SoundManager>.Instance.Play(shootSound, Random.Range(0f, 0.1f) + 0.7f + (m_energyLevel * 0.2f));
         }
 
         // The vector points from the target back to the owner; damage classes negate it to fire
