@@ -43,9 +43,7 @@ public class WeaponDamageCone : WeaponDamage
 
     public override bool IsShooting()
     {
-        if (delay > 0 || lifeTime > 0)
-            return true;
-        return false;
+        return delay > 0 || lifeTime > 0;
     }
 
     public override float RotOverride()
@@ -105,9 +103,6 @@ public class WeaponDamageCone : WeaponDamage
         lifeTime = beamLifeTime + (energyLevel * upgradeBeamLifeTime);
         startPos.y = 1;
         base.Shoot(shootVector, startPos, muzzlePos, energyLevel);
-
-        Vector3 endPos = muzzlePos - (shootVector * (maxDist + (m_energyLevel * upgradeMaxDist)));
-        endPos.y = startPos.y;
 
         BlasterCone beam = (BlasterCone)Instantiate(beamCone);
         beam.transform.parent = transform;
@@ -221,12 +216,12 @@ public class WeaponDamageCone : WeaponDamage
             pos2.y = pos.y;
             Vector3 dir = pos2 - pos;
             float dist = dir.magnitude;
-            if (dir.magnitude > maxDist + (m_energyLevel * upgradeMaxDist))
+            if (dist > maxDist + (m_energyLevel * upgradeMaxDist))
                 continue;
             dir.Normalize();
             // With coneAngle 10 and 1 level at 10 more, the full angle is 20, so targets within 10
             // degrees of the aim qualify.
-            float cosHalfAngle = Mathf.Cos(Mathf.Deg2Rad * ((float)coneAngle + (float)(m_energyLevel * upgradeConeAngle)) * 0.5f);
+            float cosHalfAngle = Mathf.Cos(Mathf.Deg2Rad * (coneAngle + (m_energyLevel * upgradeConeAngle)) * 0.5f);
             float lookDot = Vector3.Dot(-m_shootVector, dir);
             if (lookDot > 0)
             {

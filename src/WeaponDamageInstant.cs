@@ -27,9 +27,7 @@ public class WeaponDamageInstant : WeaponDamage
 
     public override bool IsAiming()
     {
-        if (delay > 0 || lifetime > 0)
-            return true;
-        return false;
+        return delay > 0 || lifetime > 0;
     }
 
     public override bool CanShoot()
@@ -56,18 +54,18 @@ public class WeaponDamageInstant : WeaponDamage
         ShowMuzzleFlash(lifetime);
 
         RaycastHit hit;
-        // Layers 14 and 15 are always hit; 13 is added when enemies can be damaged, 8 when the
-        // player can.
-        LayerMask layerMask = (1 << 14) | (1 << 15);
+        // Chests and obstacles are always hit; enemies are added when enemies can be damaged, the
+        // player when the player can.
+        LayerMask layerMask = (1 << Globals.LAYER_CHEST) | (1 << Globals.LAYER_OBSTACLE);
 
         if (enemyDamage > 0)
         {
-            layerMask = layerMask | (1 << 13);
+            layerMask = layerMask | (1 << Globals.LAYER_ENEMY);
         }
 
         if (playerDamage > 0)
         {
-            layerMask = layerMask | (1 << 8);
+            layerMask = layerMask | (1 << Globals.LAYER_PLAYER);
         }
 
 
@@ -81,7 +79,7 @@ public class WeaponDamageInstant : WeaponDamage
 
             if (pawn != null && pawn.IsEnemy())
             {
-                if (WeaponHitSound != System.String.Empty)
+                if (WeaponHitSound != string.Empty)
                 {
                     NUSingletonMonoBehaviour<SoundManager>.Instance.Play(WeaponHitSound);
                 }
@@ -89,7 +87,7 @@ public class WeaponDamageInstant : WeaponDamage
             }
             else if (pawn != null && pawn.IsPlayer())
             {
-                if (WeaponHitSound != System.String.Empty)
+                if (WeaponHitSound != string.Empty)
                 {
                     NUSingletonMonoBehaviour<SoundManager>.Instance.Play(WeaponHitSound);
                 }
@@ -98,7 +96,7 @@ public class WeaponDamageInstant : WeaponDamage
             }
             else
             {
-                if (WeaponHitSound != System.String.Empty)
+                if (WeaponHitSound != string.Empty)
                 {
                     NUSingletonMonoBehaviour<SoundManager>.Instance.Play(WeaponHitSound);
                 }

@@ -129,7 +129,7 @@ public class WeaponDamageProjectile : WeaponDamage
 		
 		// The scale bonus is added to the prefab's own scale. For example, a scale of 1 with
 		// upgradeProjectileScale 0.5 at energy 2 becomes 2.
-		projectile.transform.localScale += new Vector3(1,1,1) * (upgradeProjectileScale * m_energyLevel);
+		projectile.transform.localScale += Vector3.one * (upgradeProjectileScale * m_energyLevel);
 
 		projectile.transform.rotation = Quaternion.LookRotation(shootVector);
 

@@ -64,14 +64,14 @@ public class Projectile : WorldObject {
 			{
 				// The bonus is the energy level times the upgrade multiplier, truncated; e.g.
 				// level 2 × 1.5 = 3 extra damage.
-				int upgradeBonusDmg = (int)((m_energyLevel) * m_upgradeDamageMultiplier);
+				int upgradeBonusDmg = (int)(m_energyLevel * m_upgradeDamageMultiplier);
 				pawn.DoDamage((int)(playerDamage * m_playerDamageMultiplier) + upgradeBonusDmg, m_element);
 				NotifyExplode();
 			}
 			if (pawn.IsEnemy() && enemyDamage > 0)
 			{
-				int upgradeBonusDmg = (int)((m_energyLevel) * m_upgradeDamageMultiplier);
-				pawn.DoDamage(((int)(enemyDamage * m_playerDamageMultiplier)) + upgradeBonusDmg, m_element);
+				int upgradeBonusDmg = (int)(m_energyLevel * m_upgradeDamageMultiplier);
+				pawn.DoDamage((int)(enemyDamage * m_playerDamageMultiplier) + upgradeBonusDmg, m_element);
 				NotifyExplode();
 			}			
 		}
@@ -79,8 +79,8 @@ public class Projectile : WorldObject {
 		{
 			if (damagable.IsDamagable(m_element))
 			{
-				int upgradeBonusDmg = (int)((m_energyLevel) * m_upgradeDamageMultiplier);
-				damagable.DoDamage(((int)(enemyDamage * m_playerDamageMultiplier)) + upgradeBonusDmg, m_element);
+				int upgradeBonusDmg = (int)(m_energyLevel * m_upgradeDamageMultiplier);
+				damagable.DoDamage((int)(enemyDamage * m_playerDamageMultiplier) + upgradeBonusDmg, m_element);
 				NotifyExplode();
 			}
 		}
@@ -132,12 +132,12 @@ public class Projectile : WorldObject {
 
 		// The collider is switched off so a shot that has already burst cannot damage again during
 		// the one-second wait.
-		this.GetComponent<Collider>().enabled = false;
+		GetComponent<Collider>().enabled = false;
 		
 		if(impactEmitter != null){
 			impactInstance = (ParticleSystem)Instantiate(impactEmitter);
-			impactInstance.transform.position = this.gameObject.transform.position;
-			impactInstance.GetComponent<ParticleSystem>().Play();
+			impactInstance.transform.position = gameObject.transform.position;
+			impactInstance.Play();
 		}
 		
 		// The delay lets the impact particles play before both objects are destroyed.
