@@ -108,16 +108,16 @@ public class Beam : MonoBehaviour
             if (animDelay <= 0)
             {
                 animDelay = animDelaySource;
-                Vector2 os = m_line.materials[0].mainTextureOffset + materialOffset;
-                if (os.x > 1)
-                    os.x--;
-                if (os.x < 0)
-                    os.x++;
-                if (os.y > 1)
-                    os.y--;
-                if (os.y < 0)
-                    os.y++;
-                m_line.materials[0].mainTextureOffset = os;
+                Vector2 offset = m_line.materials[0].mainTextureOffset + materialOffset;
+                if (offset.x > 1)
+                    offset.x--;
+                if (offset.x < 0)
+                    offset.x++;
+                if (offset.y > 1)
+                    offset.y--;
+                if (offset.y < 0)
+                    offset.y++;
+                m_line.materials[0].mainTextureOffset = offset;
             }
         }
     }

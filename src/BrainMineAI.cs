@@ -170,7 +170,7 @@ public class BrainMineAI : BaseAI
          yield return new WaitForSeconds(0.1f);
       }
 
-      //Damage player after blinking
+      // Damaging the mine itself after blinking sets off the blast that hurts the player.
       m_enemy.DoDamage(1, WeaponDamage.eWeaponElement.NONE);
    }
 

@@ -7,8 +7,7 @@ public class EnemyWeapon : Weapon
 {
 	public static EnemyWeapon Create( EnemyWeapon template )
 	{
-		EnemyWeapon weapon = Instantiate(template) as EnemyWeapon;
-		return weapon;
+		return Instantiate(template) as EnemyWeapon;
 	}
 	
 	protected override void Awake()
