@@ -167,7 +167,7 @@ public class BookButton : MonoBehaviour {
 	public void OnPressButton()
 	{
         m_fader.SetState(HUDFadeButton.FadeState.FadingIn);
-		if(m_AllowOpen == false)
+		if(!m_AllowOpen)
 		{
 			NUSingletonMonoBehaviour<SoundManager>.Instance.Play("Audio/sfxWTouchMiss", UnityEngine.Random.Range(0.93f, 1.0f));
 			return ;
@@ -185,7 +185,7 @@ public class BookButton : MonoBehaviour {
         // Selection changes wait one frame so that on hover moves the unhover clear runs before
         // the new selection is set.
         StartCoroutine(UnselectDelay(fan));
-        if (fan.gameObject != gameObject)
+        if (fan != gameObject)
         {
             fan.renderer.material = normalMaterial;
         }
@@ -201,7 +201,7 @@ public class BookButton : MonoBehaviour {
     {
         NUSingletonMonoBehaviour<SoundManager>.Instance.Play("Audio/sfxGunSwish");
         StartCoroutine(SelectDelay(fan));
-        if (fan.gameObject != gameObject)
+        if (fan != gameObject)
         {
             fan.renderer.material = selectedMaterial;
         }
@@ -228,7 +228,7 @@ public class BookButton : MonoBehaviour {
 			string newAsset = NUSingleton<Inventory>.Instance.GetUIAsset(m_inventoryItems[number].item);
 			RTTIconList icon = NUSingletonMonoBehaviour<HUD>.Instance.GetRTTIcon(newAsset);
 			mainButtonTexture.renderer.material = icon.material;
-			mainButtonTexture.renderer.material.shader = Shader.Find("Bramevan/Transparent with Color") as Shader;
+			mainButtonTexture.renderer.material.shader = Shader.Find("Bramevan/Transparent with Color");
 			
 			// Using the book triggers OnInventoryChanged, which rebuilds m_inventoryItems.
 			NUSingleton<Inventory>.Instance.UseItem(m_inventoryItems[number].item, m_player);
