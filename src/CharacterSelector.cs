@@ -69,7 +69,7 @@ public class CharacterSelector : MonoBehaviour
 			colliderHeight = Mathf.Min( 12.0f, colliderHeight );
 			
 			// Stop the visual bit when the character stops moving.
-			if( m_bMoving == false )
+			if( !m_bMoving )
 			{
 				newScale.z = 0.0f;
 			}
