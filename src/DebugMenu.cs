@@ -24,7 +24,7 @@ public class DebugMenu : MonoBehaviour
     {
         string name = button.name;
         int idx = name.IndexOf(" ");
-        string itemString = name.Substring(idx + 1, (name.Length - (idx+1)));
+        string itemString = name.Substring(idx + 1, name.Length - (idx+1));
 
         Inventory.eInvItem newItem = (Inventory.eInvItem)System.Enum.Parse(typeof(Inventory.eInvItem), itemString);
         NUSingleton<Inventory>.Instance.AddItem(newItem);
@@ -35,30 +35,30 @@ public class DebugMenu : MonoBehaviour
     {
         string name = button.name;
         int idx = name.IndexOf(" ");
-        string itemString = name.Substring(idx + 1, (name.Length - (idx + 1)));
+        string itemString = name.Substring(idx + 1, name.Length - (idx + 1));
 
         Pickup.ePickupType newItem = (Pickup.ePickupType)System.Enum.Parse(typeof(Pickup.ePickupType), itemString);
 
         // Spawn a new pickup item in a random location
         bool isusable = false;
         Vector2 grid = new Vector2();
-        Navigation navI = GameManager.Instance.GetMap().navigation;
+        Navigation navigation = GameManager.Instance.GetMap().navigation;
         // Tries random cells in columns 1 to 5 and rows 1 to 3 until one is usable, so it never
         // returns if none is.
         while (!isusable)
         {
             grid.x = Random.Range(1, 6);
             grid.y = Random.Range(1, 4);
-            int index = navI.GridToIndex(grid);
-            if (navI.IsUsable(index))
+            int index = navigation.GridToIndex(grid);
+            if (navigation.IsUsable(index))
             {
                 isusable = true;
             }
         }
         // Relies on ePickupType values matching eWorldObj values.
         WorldObject newobj = WorldObject.Create((WorldObject.eWorldObj)newItem) as WorldObject;
-        Vector3 Position = navI.GridToWorld(grid);
-        newobj.transform.position = Position;
+        Vector3 position = navigation.GridToWorld(grid);
+        newobj.transform.position = position;
 
         OnClosePressed();
     }
@@ -101,8 +101,8 @@ public class DebugMenu : MonoBehaviour
     public void DebugTablet()
     {
         // Expects a sibling named "DebugOnTablet" with the child path "Scroll View/TabletInfo".
-        Transform mParent = transform.parent.transform;
-        Transform child = mParent.FindChild("DebugOnTablet");
+        Transform parent = transform.parent;
+        Transform child = parent.FindChild("DebugOnTablet");
         child.gameObject.SetActive(true);
 
         // Generate a string of our inventory
@@ -117,7 +117,7 @@ public class DebugMenu : MonoBehaviour
         uiLabel.text = log;
         UIScrollView scroll = scrollView.GetComponent<UIScrollView>();
         // The label is set to the panel width so the dump wraps within the visible area.
-        uiLabel.width = ((int)scroll.panel.width);
+        uiLabel.width = (int)scroll.panel.width;
 
         // Reset our scroll position
         scroll.ResetPosition();
@@ -127,8 +127,8 @@ public class DebugMenu : MonoBehaviour
 
     public void OnCloseTabletPressed()
     {
-        Transform mParent = transform.parent.transform;
-        Transform child = mParent.FindChild("DebugOnTablet");
+        Transform parent = transform.parent;
+        Transform child = parent.FindChild("DebugOnTablet");
         child.gameObject.SetActive(false);
     }
 
