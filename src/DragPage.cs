@@ -68,8 +68,8 @@ public class DragPage : MonoBehaviour
 			if(go.collider != null)
 				go.collider.enabled = true;
 		
-			UITweener[] ui = go.GetComponents<UITweener>();
-			foreach(UITweener t in ui)
+			UITweener[] tweeners = go.GetComponents<UITweener>();
+			foreach(UITweener t in tweeners)
 				t.enabled = true;
 		}
 		
@@ -96,8 +96,8 @@ public class DragPage : MonoBehaviour
 			if(go.collider != null)
 				go.collider.enabled = false;
 		
-			UITweener[] ui = go.GetComponents<UITweener>();
-			foreach(UITweener t in ui)
+			UITweener[] tweeners = go.GetComponents<UITweener>();
+			foreach(UITweener t in tweeners)
 				t.enabled = false;
 		}
 	}
@@ -123,11 +123,10 @@ public class DragPage : MonoBehaviour
 	/// </summary>
 	float GetDragAmount()
 	{
-		float drag = (UICamera.currentTouch.totalDelta.magnitude*m_dragSpeed);
+		float drag = UICamera.currentTouch.totalDelta.magnitude*m_dragSpeed;
 		float amount = Mathf.Clamp01(drag/200.0f);
 		
-		float calc = Mathf.Lerp(m_lastAmount, amount, Time.deltaTime * 5.0f);
-		return calc;
+		return Mathf.Lerp(m_lastAmount, amount, Time.deltaTime * 5.0f);
 	}
 	
 	public void OnDragStartNGUI(GameObject go)
@@ -197,9 +196,9 @@ public class DragPage : MonoBehaviour
 		{
 			m_anim.speed = -1.0f;
 			
-			float amountx = UICamera.currentTouch.totalDelta.x;
+			float totalx = UICamera.currentTouch.totalDelta.x;
 			
-			if(amountx > 0.0f)
+			if(totalx > 0.0f)
 			{
 				if(previousPage != null)
 				{
