@@ -30,7 +30,7 @@ public class EnemyHealthBar : MonoBehaviour
 		m_hpBar = (GameObject)Instantiate(Resources.Load("Prefabs/UI/HP Bar"));
 		
 		m_worldOffset = new GameObject("HP Bar Offset");
-		m_worldOffset.transform.parent = this.transform;
+		m_worldOffset.transform.parent = transform;
 		m_worldOffset.transform.localRotation = Quaternion.identity;
 		m_worldOffset.transform.localScale = Vector3.one;
 		m_worldOffset.transform.localPosition = new Vector3(0.0f, height, 0.0f);
@@ -43,7 +43,7 @@ public class EnemyHealthBar : MonoBehaviour
 		// Widens the HUD area by the screen's aspect ratio relative to the HUD's, so viewport
 		// positions map onto the UI.
 		float ratio = HUD.Instance.HUDWidthHeight().x / HUD.Instance.HUDWidthHeight().y;
-		float curRatio = (float)Screen.width / (float)Screen.height;
+		float curRatio = (float)Screen.width / Screen.height;
 		float myRatio = curRatio/ratio;
 		
 		screenSize = new Vector2(HUD.Instance.HUDWidthHeight().x * myRatio,
@@ -58,7 +58,7 @@ public class EnemyHealthBar : MonoBehaviour
 	
 	void Update()
 	{
-		Vector2 screenPos = (Vector2)Camera.main.WorldToViewportPoint(m_worldOffset.transform.position);
+		Vector2 screenPos = Camera.main.WorldToViewportPoint(m_worldOffset.transform.position);
 		// The viewport centre (0.5, 0.5) maps to the UI origin.
 		m_hpBar.transform.localPosition = new Vector3((screenPos.x - 0.5f) * screenSize.x, (screenPos.y - 0.5f) * screenSize.y, 0.0f);
 		m_hpBar.transform.localScale = Vector3.one;
