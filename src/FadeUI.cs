@@ -14,9 +14,7 @@ public class FadeUI : MonoBehaviour {
 	{
 		get
 		{
-			if(state == ScreenState.FadingOutMenu || state == ScreenState.FadingInMenu)
-				return true;
-			return false;
+			return state == ScreenState.FadingOutMenu || state == ScreenState.FadingInMenu;
 		}
 	}
 	
