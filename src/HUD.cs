@@ -153,7 +153,7 @@ public class HUD : NUSingletonMonoBehaviour<HUD>
 	{
 		get
 		{
-			Vector3 pos = m_hud.guiCamera.WorldToScreenPoint( m_hud.bombCount.transform.parent.transform.position );
+			Vector3 pos = m_hud.guiCamera.WorldToScreenPoint( m_hud.bombCount.transform.parent.position );
 			pos = new Vector3( pos.x-(Screen.width*0.5f), pos.y-(Screen.height*0.5f), 0 );			
 			return pos;
 		}		
@@ -388,7 +388,7 @@ public class HUD : NUSingletonMonoBehaviour<HUD>
 		if(fadeIn)
 			m_hud.buttons.SetActive(true);
 		
-		UIWidget widg = m_hud.buttons.gameObject.GetComponent<UIWidget>();
+		UIWidget widg = m_hud.buttons.GetComponent<UIWidget>();
 		float percent = 0;
 		
 		while(percent <= 1.0f)
