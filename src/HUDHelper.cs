@@ -150,9 +150,8 @@ public class HUDHelper : MonoBehaviour {
 	public Vector2 WidthHeight()
 	{
 		// Returns the root's manual width and height, not the actual screen size.
-		UIRoot widthUpdaterit = UIRootGO.GetComponent<UIRoot>();
-		Vector2 w = new Vector2(widthUpdaterit.manualWidth, widthUpdaterit.manualHeight);
-		return w;
+		UIRoot root = UIRootGO.GetComponent<UIRoot>();
+		return new Vector2(root.manualWidth, root.manualHeight);
 	}
 	
 	public void ShowTreasure(Treasure.eTreasure pickup)
