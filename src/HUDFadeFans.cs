@@ -96,12 +96,12 @@ public class HUDFadeFans : MonoBehaviour {
 		}
 		
 		// The current color is saved so the new material keeps the icon's present alpha.
-		Color alpha = m_icons[fanNumber].renderer.material.color;
+		Color color = m_icons[fanNumber].renderer.material.color;
 		
 		m_icons[fanNumber].renderer.material = mat;
 		m_icons[fanNumber].renderer.material.shader = Shader.Find ("Bramevan/Transparent with Color");
 		
-		m_icons[fanNumber].renderer.material.color = alpha;
+		m_icons[fanNumber].renderer.material.color = color;
 	}
 	
 	public void DebugMe()
