@@ -142,7 +142,7 @@ public class Hearts : MonoBehaviour {
 		animating = true;
 		// A fill that a later one has replaced stops and leaves the flag to it.
 		int fill = ++fills;
-		float step = (1f/heartPieces);
+		float step = 1f/heartPieces;
 		// When draining, the loop steps down one piece at a time from one step below the old
 		// value, so the top piece is cleared first.
 		if(from - step >= to) {
@@ -215,13 +215,13 @@ public class Hearts : MonoBehaviour {
 		{
 			if(heartNum < healthMax)
 			{
-				scale[heartNum] = Mathf.Clamp(scale[heartNum] + (Time.deltaTime * speed), 0, maxScale);
+				scale[heartNum] = Mathf.Clamp(scale[heartNum] + Time.deltaTime * speed, 0, maxScale);
 			}
 			for(int i = 0; i < healthMax; i++)
 			{
 				if(i != heartNum)
 				{
-					scale[i] = Mathf.Max(scale[i] - (Time.deltaTime * speed), 1f);
+					scale[i] = Mathf.Max(scale[i] - Time.deltaTime * speed, 1f);
 				}
 				else if(scale[heartNum] == maxScale)
 				{
