@@ -256,13 +256,13 @@ public class Minimap : MonoBehaviour
     /// </summary>
     UISprite InstantiateUISprite(UISprite prefab)
     {
-        object temp = Instantiate(prefab);
-        if (temp == null)
+        object uiIcon = Instantiate(prefab);
+        if (uiIcon == null)
         {
             Debug.LogError("Minimap Boss icon wasn't instantiated properly.");
             return null;
         }
 
-        return (UISprite)temp;
+        return (UISprite)uiIcon;
     }
 }
