@@ -80,10 +80,10 @@ public class PlayerSelect : MonoBehaviour
         // Snaps the camera so it does not swing in from its default angle.
         cam.SnapCamera();
 
-        LoadScreen load_screen = FindObjectOfType<LoadScreen>();
-        if (load_screen != null)
+        LoadScreen loadScreen = FindObjectOfType<LoadScreen>();
+        if (loadScreen != null)
         {
-            load_screen.DestroyAndFadeOut(null);
+            loadScreen.DestroyAndFadeOut(null);
         }
     }
 
@@ -173,16 +173,16 @@ public class PlayerSelect : MonoBehaviour
 
         for (int i = 0; i < characters.Length; ++i)
         {
-            GameObject temp = Instantiate(characterStandPrefab) as GameObject;
-            temp.name = "Character" + i;
-            m_Base.Add(temp);
+            GameObject stand = Instantiate(characterStandPrefab) as GameObject;
+            stand.name = "Character" + i;
+            m_Base.Add(stand);
             m_Characters.Add(Instantiate(characters[i]) as GameObject);
             m_Characters[i].transform.parent = m_Base[i].transform;
             m_Characters[i].transform.position = Vector3.zero;
             m_Characters[i].transform.rotation = Quaternion.identity;
             // The pref key is the stand name "Character"+i; a value above 0 turns on the medal
             // under that fixed bone path.
-            if (PlayerPrefs.GetInt(temp.name) > 0)
+            if (PlayerPrefs.GetInt(stand.name) > 0)
             {
                 m_Characters[i].transform.FindChild("Character1_Reference/Character1_Hips/Character1_Spine/Character1_Spine1/Character1_Spine2/Medal").gameObject.SetActive(true);
             }
@@ -192,7 +192,7 @@ public class PlayerSelect : MonoBehaviour
     void PositionCharacters()
     {
         //calculate positions
-        float angle = (2.0f * Mathf.PI) / (float)m_Characters.Count;
+        float angle = (2.0f * Mathf.PI) / m_Characters.Count;
 
         for (int i = 0; i < m_Base.Count; ++i)
         {
