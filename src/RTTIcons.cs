@@ -32,13 +32,13 @@ public class RTTIcons : MonoBehaviour
     public RTTIconList AddIcon(string prefabLocation)
     {
         // A path already present returns the cached entry instead of creating another renderer.
-        RTTIconList test = m_iconSource.Find(x => x.path == prefabLocation);
-        if (test != null)
+        RTTIconList cachedIcon = m_iconSource.Find(x => x.path == prefabLocation);
+        if (cachedIcon != null)
         {
-            return test;
+            return cachedIcon;
         }
 
-        string tempName = prefabLocation.Substring(prefabLocation.LastIndexOf("/") + 1);
+        string iconName = prefabLocation.Substring(prefabLocation.LastIndexOf("/") + 1);
 
         GameObject asset = Resources.Load(prefabLocation) as GameObject;
         if (asset == null)
@@ -47,7 +47,7 @@ public class RTTIcons : MonoBehaviour
         }
 
         GameObject iconRenderer = Instantiate(iconRendererPrefab) as GameObject;
-		GameObject iconAsset = asset != null ? Instantiate(asset) as GameObject : new GameObject(tempName);
+		GameObject iconAsset = asset != null ? Instantiate(asset) as GameObject : new GameObject(iconName);
 
         iconRenderer.transform.parent = transform;
         iconAsset.transform.parent = iconRenderer.transform;
@@ -66,14 +66,14 @@ public class RTTIcons : MonoBehaviour
         Camera camera = iconRenderer.GetComponentInChildren<Camera>();
         camera.aspect = 1;
         RenderTexture renderTexture = new RenderTexture(RTT_SIZE, RTT_SIZE, 24);
-        renderTexture.name = tempName;
+        renderTexture.name = iconName;
         renderTexture.useMipMap = false;
         renderTexture.Create();
         camera.targetTexture = renderTexture;
 
         Shader shader = Shader.Find("Unlit/Transparent Colored");
         Material material = new Material(shader);
-        material.name = tempName;
+        material.name = iconName;
         material.SetTexture("_MainTex", renderTexture);
 
         RTTIconList newAsset = new RTTIconList();
