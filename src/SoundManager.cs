@@ -123,7 +123,7 @@ public class SoundManager : NUSingletonMonoBehaviour<SoundManager>
 	
 	public void Play( string soundpath, float pitch, int priority )
 	{
-		if ( m_bPaused == true )
+		if ( m_bPaused )
 		{
 			return;
 		}
@@ -131,13 +131,13 @@ public class SoundManager : NUSingletonMonoBehaviour<SoundManager>
 		int useableChannel = -1;
 		// Holds the index of the oldest playing channel whose priority is at least the new
 		// sound's; when none qualifies the sound is not played.
-		int lowestPriority = -1;
+		int oldestChannel = -1;
 		float lowestTime = -1.0f;
 		
 		int idx = 0;
 		foreach ( soundInfo si in m_channels )
 		{
-			if ( si.source.isPlaying == false )
+			if ( !si.source.isPlaying )
 			{
 				useableChannel = idx;
 				break;
@@ -148,7 +148,7 @@ public class SoundManager : NUSingletonMonoBehaviour<SoundManager>
 				{
 					if ( si.priority >= priority )
 					{
-						lowestPriority = idx;
+						oldestChannel = idx;
 						lowestTime = si.startTime;
 					}
 				}
@@ -158,9 +158,9 @@ public class SoundManager : NUSingletonMonoBehaviour<SoundManager>
 			idx++;
 		}
 		
-		if ( useableChannel == -1 && lowestPriority >= 0 )
+		if ( useableChannel == -1 && oldestChannel >= 0 )
 		{
-			useableChannel = lowestPriority;
+			useableChannel = oldestChannel;
 		}
 		
 		soundInfo newInfo = new soundInfo();
