@@ -132,7 +132,7 @@ public class TitleScreen : MonoBehaviour {
 				string versionString = SystemInfo.operatingSystem.Replace("iPhone OS ", string.Empty);
 				float.TryParse(versionString.Split('.')[0], out version);
 
-				// only turn on the special icon if they are on iOS7
+				// only turn on the special icon if they are on iOS 7 or later
 				if(version > 6)
 				{
 					image.spriteName = "gameCenter7";
