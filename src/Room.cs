@@ -21,7 +21,7 @@ public class Room : MonoBehaviour
 	private bool m_bComplete;
 	private int m_iSpawnRequirement;
 	private int m_iConcurrentLimit;
-	private bool m_iInitialSpawnComplete;
+	private bool m_bInitialSpawnComplete;
 	private float m_fSpawnDelay;
 	private bool m_bHasPlayerStart;
 	private bool m_bHasPlayerEnd;
@@ -494,7 +494,7 @@ public class Room : MonoBehaviour
 				{
 					m_fSpawnDelay = 4.0f;
 				}
-				else if ( m_iInitialSpawnComplete == false )
+				else if ( m_bInitialSpawnComplete == false )
 				{ 
 					m_fSpawnDelay = 1.8f;
 				}
@@ -507,7 +507,7 @@ public class Room : MonoBehaviour
 				// example 3 of 3, after which the slower level delay applies.
 				if ( m_iTotalSpawned == m_iConcurrentLimit && m_iConcurrentLimit > 0 )
 				{
-					m_iInitialSpawnComplete = true;
+					m_bInitialSpawnComplete = true;
 				}
 			}
 			else
