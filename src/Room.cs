@@ -286,7 +286,7 @@ public class Room : MonoBehaviour
 					}
 				}
 				
-				if ( bIsViable == true )
+				if ( bIsViable )
 				{
 					//Panel is viable
 					m_floorPanels.Add( panel );
@@ -326,7 +326,7 @@ public class Room : MonoBehaviour
 			}
 			
 			int iRandomIndex = navigation.GridToIndex( randomPoint );
-			if ( navigation.IsUsable( iRandomIndex ) == false )
+			if ( !navigation.IsUsable( iRandomIndex ) )
 			{
 				--tries;
 				continue;
@@ -347,7 +347,7 @@ public class Room : MonoBehaviour
 
 			// Marks the cell unusable so later placement, spawn and treasure checks skip it.
 			navigation.SetUsable( randomPoint, false );
-			if ( m_badSpots.Exists(  (int x) => {return x == iRandomIndex;}  ) == false )
+			if ( !m_badSpots.Exists(  (int x) => {return x == iRandomIndex;}  ) )
 			{
 				m_badSpots.Add( iRandomIndex );
 			}
@@ -459,7 +459,7 @@ public class Room : MonoBehaviour
 			RoomComplete();
 		}
 		
-		if ( ( m_bComplete == true ) || m_bForceComplete || m_bMurderComplete )
+		if ( m_bComplete || m_bForceComplete || m_bMurderComplete )
 		{
 			return;
 		}
@@ -478,11 +478,7 @@ public class Room : MonoBehaviour
 
 		if ( m_fSpawnDelay <= 0.0f )
 		{
-			bool boss = false;
-			if(m_bHasPlayerEnd && !m_bSpawnedBoss)
-			{
-				boss = true;
-			}
+			bool boss = m_bHasPlayerEnd && !m_bSpawnedBoss;
 			//Keep spawning enemies until you've spawned your requirement subject to the limit
 			if ( m_iTotalSpawned < m_iSpawnRequirement && m_iTotalActive < m_iConcurrentLimit )
 			{
@@ -494,7 +490,7 @@ public class Room : MonoBehaviour
 				{
 					m_fSpawnDelay = 4.0f;
 				}
-				else if ( m_bInitialSpawnComplete == false )
+				else if ( !m_bInitialSpawnComplete )
 				{ 
 					m_fSpawnDelay = 1.8f;
 				}
@@ -801,11 +797,11 @@ public class Room : MonoBehaviour
 		while( iRandomSpawnIndex == -1 && counter > 0 )
 		{
 			iRandomSpawnIndex = Random.Range( 0, m_spawnPoints.Count );
-			if( IsWithin( m_spawnPoints[ iRandomSpawnIndex ].GetNavIndex(), GetPlayerNavIndex(), 2 ) == true )
+			if( IsWithin( m_spawnPoints[ iRandomSpawnIndex ].GetNavIndex(), GetPlayerNavIndex(), 2 ) )
 			{
 				iRandomSpawnIndex = -1;
 			}
-			else if ( NUSingletonMonoBehaviour<GameManager>.Instance.GetMap().navigation.IsUsable( m_spawnPoints[ iRandomSpawnIndex ].GetNavIndex() ) == false )
+			else if ( !NUSingletonMonoBehaviour<GameManager>.Instance.GetMap().navigation.IsUsable( m_spawnPoints[ iRandomSpawnIndex ].GetNavIndex() ) )
 			{
 				iRandomSpawnIndex = -1;
 			}
