@@ -312,8 +312,7 @@ public class Room : MonoBehaviour
 		//Generate obstacles
 		while ( iObstaclesGenerated < requiredObstacles && tries > 0 )
 		{
-			Vector2 randomPoint;
-			randomPoint = new Vector2();
+			Vector2 randomPoint = new Vector2();
 			
 			// Int Range excludes the max, so x is 1 to 5 and y is 1 to 3, which keeps the outer
 			// ring of the grid clear.
@@ -342,7 +341,7 @@ public class Room : MonoBehaviour
 			Obstacle ob = Theme.Instance.GetObstacle();
 			ob.transform.position = newPosition;
 			ob.transform.parent = gameObject.transform;
-			ob.transform.Rotate( new Vector3( 0.0f, 1.0f, 0.0f ), Random.Range( 0, 360 ) );
+			ob.transform.Rotate( Vector3.up, Random.Range( 0, 360 ) );
 			ob.Configure( randomPoint );
 
 			// Marks the cell unusable so later placement, spawn and treasure checks skip it.
@@ -411,7 +410,7 @@ public class Room : MonoBehaviour
 		Invoke( "PlayLockSound", 1.4f );
 		
 		//Figure out how many enemies this room will spawn.
-		m_iSpawnRequirement = ( Challenge.GetNumberOfEnemies( level, m_iRoomCount ) );
+		m_iSpawnRequirement = Challenge.GetNumberOfEnemies( level, m_iRoomCount );
 		
 		//Snap on All the Obstacles so they don't pop in
 		foreach( Obstacle ob in GetComponentsInChildren<Obstacle>() )
@@ -420,7 +419,7 @@ public class Room : MonoBehaviour
 		}
 		
 		//Turn on pew valve steam sound effects
-		foreach ( SewersPipeSteam pSteam in this.GetComponentsInChildren<SewersPipeSteam>() )
+		foreach ( SewersPipeSteam pSteam in GetComponentsInChildren<SewersPipeSteam>() )
 		{
 			pSteam.enabled = true;
 		}
@@ -620,7 +619,7 @@ public class Room : MonoBehaviour
 			Destroy( pr.gameObject );
 		}
 		
-		foreach ( SewersPipeSteam pSteam in this.GetComponentsInChildren<SewersPipeSteam>() )
+		foreach ( SewersPipeSteam pSteam in GetComponentsInChildren<SewersPipeSteam>() )
 		{
 			pSteam.enabled = false;
 		}
@@ -659,8 +658,7 @@ public class Room : MonoBehaviour
 		
 		//Pick a random spot that's not blocked
 		bool bFoundPlace = false;
-		Vector2 vSpawn;
-		vSpawn = new Vector2();
+		Vector2 vSpawn = new Vector2();
 		
 		// Retries random interior cells until a usable one is found. If no interior cell is
 		// usable, this never ends.
