@@ -23,7 +23,7 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>{
 	bool m_bDoingRoomTransition;
 	Globals.eDirection	m_nextRoomDir;
 	
-	int m_bLevel = 0;
+	int m_level = 0;
 	bool m_bRestart = false;
 	
 	string levelToLoad = string.Empty;
@@ -34,7 +34,7 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>{
 
 	public override void Awake() {
 		base.Awake();
-		m_bLevel = m_debugStartLevel;
+		m_level = m_debugStartLevel;
 		m_seenWeapons = new List<WorldObject.eWorldObj>();
 		
 		NUSingleton<Flurry>.Instance.Initialize("YOUR_FLURRY_API_KEY");
@@ -263,7 +263,7 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>{
 		Cache();
 		
 		//Set the vars for the player if you're starting a new game
-		if( m_bLevel == m_debugStartLevel ){
+		if( m_level == m_debugStartLevel ){
 			GameStart();
 		}else{
 			//Set the first weapon to be seen as a four!
@@ -282,7 +282,7 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>{
 
 		if( m_bRestart ) {
 			// A restart replays the current level with the seed saved at its start.
-			m_Map = NUSingletonMonoBehaviour<MapCreator>.Instance.CreateMap(Challenge.GetMapSize(m_bLevel), PlayerPrefs.GetInt("_seed"));
+			m_Map = NUSingletonMonoBehaviour<MapCreator>.Instance.CreateMap(Challenge.GetMapSize(m_level), PlayerPrefs.GetInt("_seed"));
 			
 			// The player is placed only after both the map and the HUD report loaded.
 			while( !m_Map.IsLoaded() || !NUSingletonMonoBehaviour<HUD>.Instance.IsLoaded()){
@@ -306,7 +306,7 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>{
 		}else if( !m_bSingleMode ){ //multi
 			// The level is advanced before SaveStats, so the checkpoint holds the state at the
 			// start of the new level.
-			m_bLevel++;
+			m_level++;
 			SaveStats();
 						
 			// A theme override is used once and then deleted. Values 1 to 4 map to levels 1, 2, 4
@@ -314,15 +314,15 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>{
 			int theme = PlayerPrefs.GetInt("themeOverride");
 			if( theme > 0){
 				PlayerPrefs.DeleteKey("themeOverride");
-				if(theme==1){ NUSingletonMonoBehaviour<Theme>.Instance.SetTheme(Theme.eTheme.THEME_STOCKROOM); m_bLevel = 1;	}
-				else if(theme==2){ NUSingletonMonoBehaviour<Theme>.Instance.SetTheme(Theme.eTheme.THEME_SEWER); m_bLevel = 2;	}
-				else if(theme==3){ NUSingletonMonoBehaviour<Theme>.Instance.SetTheme(Theme.eTheme.THEME_MINES); m_bLevel = 4;	}
-				else if(theme==4){ NUSingletonMonoBehaviour<Theme>.Instance.SetTheme(Theme.eTheme.THEME_VAULT); m_bLevel = 3;	}
+				if(theme==1){ NUSingletonMonoBehaviour<Theme>.Instance.SetTheme(Theme.eTheme.THEME_STOCKROOM); m_level = 1;	}
+				else if(theme==2){ NUSingletonMonoBehaviour<Theme>.Instance.SetTheme(Theme.eTheme.THEME_SEWER); m_level = 2;	}
+				else if(theme==3){ NUSingletonMonoBehaviour<Theme>.Instance.SetTheme(Theme.eTheme.THEME_MINES); m_level = 4;	}
+				else if(theme==4){ NUSingletonMonoBehaviour<Theme>.Instance.SetTheme(Theme.eTheme.THEME_VAULT); m_level = 3;	}
 			}else{
-				NUSingletonMonoBehaviour<Theme>.Instance.SetThemeByLevel(m_bLevel);
+				NUSingletonMonoBehaviour<Theme>.Instance.SetThemeByLevel(m_level);
 			}
 			
-			m_Map = NUSingletonMonoBehaviour<MapCreator>.Instance.CreateMap(Challenge.GetMapSize(m_bLevel), PlayerPrefs.GetInt("_seed"));			
+			m_Map = NUSingletonMonoBehaviour<MapCreator>.Instance.CreateMap(Challenge.GetMapSize(m_level), PlayerPrefs.GetInt("_seed"));			
 
 			while( !m_Map.IsLoaded() || !NUSingletonMonoBehaviour<HUD>.Instance.IsLoaded()){
 				yield return new WaitForEndOfFrame();
@@ -379,7 +379,7 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>{
 		yield return new WaitForSeconds(1.5f);
 		
 		if( m_Map != null ){
-			m_Map.ActivateRoom(Globals.eDirection.NONE, m_bLevel);
+			m_Map.ActivateRoom(Globals.eDirection.NONE, m_level);
 		}
 		NUSingletonMonoBehaviour<TutorialManager>.Instance.GameStarted();
 	}
@@ -414,7 +414,7 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>{
 		NUSingleton<Inventory>.Instance.ClearItem( Inventory.eInvItem.INV_KEY );
 
 		//The game is won after the last level, otherwise move to the next level
-		if( m_bLevel == 4 ){
+		if( m_level == 4 ){
 			NUSingletonMonoBehaviour<AwardTracker>.Instance.LogEvent( "GAMEWON" );
 			switch( m_playerData.playerType ){
 				case WorldObject.eWorldObj.OBJ_JUMBO:
@@ -437,7 +437,7 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>{
 	}
 	
 	public void GameOver(){
-		m_bLevel = 0;
+		m_level = 0;
 		m_bRunning = false;
 		
 		NUSingleton<Inventory>.Instance.ClearItems();
@@ -490,7 +490,7 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>{
 		
 		yield return new WaitForSeconds(1);
 		//Activate this room
-		m_Map.ActivateRoom(m_nextRoomDir, m_bLevel);
+		m_Map.ActivateRoom(m_nextRoomDir, m_level);
 
 		m_Player.EnteredRoom();
 		NUSingletonMonoBehaviour<GameCamera>.Instance.EnteredRoom();
@@ -516,7 +516,7 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>{
 
 
 	public int GetLevel(){
-		return m_bLevel;
+		return m_level;
 	}
 	
 	/// <summary>
