@@ -149,8 +149,8 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>{
 		PlayerPrefs.DeleteKey("_maxhealth");
 		
 		//Clear the weapon levels!
-		Weapon.eWeapon[] values = (Weapon.eWeapon[]) Enum.GetValues(typeof(Weapon.eWeapon));
-		foreach( Weapon.eWeapon value in values ){
+		Weapon.eWeapon[] weaponValues = (Weapon.eWeapon[]) Enum.GetValues(typeof(Weapon.eWeapon));
+		foreach( Weapon.eWeapon value in weaponValues ){
 			// The key name comes from eWorldObj using a weapon value, so the keys rely on the two
 			// enums sharing numeric values.
 			string name = Enum.GetName(typeof(WorldObject.eWorldObj), value);
@@ -163,8 +163,8 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>{
 		}
 		PlayerPrefs.DeleteKey("_weapon");
 		
-		Inventory.eInvItem[] values2 = (Inventory.eInvItem[]) Enum.GetValues(typeof(Inventory.eInvItem));
-		foreach( Inventory.eInvItem value in values2 ){
+		Inventory.eInvItem[] itemValues = (Inventory.eInvItem[]) Enum.GetValues(typeof(Inventory.eInvItem));
+		foreach( Inventory.eInvItem value in itemValues ){
 			PlayerPrefs.DeleteKey("_"+value+"_count");
 		}
 		
@@ -190,8 +190,8 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>{
 		PlayerPrefs.SetInt("_health", PlayerPrefs.GetInt("health"));
 		PlayerPrefs.SetInt("_maxhealth", PlayerPrefs.GetInt("maxhealth"));
 		
-		Weapon.eWeapon[] values = (Weapon.eWeapon[]) Enum.GetValues(typeof(Weapon.eWeapon));
-		foreach( Weapon.eWeapon value in values ){
+		Weapon.eWeapon[] weaponValues = (Weapon.eWeapon[]) Enum.GetValues(typeof(Weapon.eWeapon));
+		foreach( Weapon.eWeapon value in weaponValues ){
 			string name = Enum.GetName(typeof(WorldObject.eWorldObj), value);
 			PlayerPrefs.SetInt("_"+name+"_level", PlayerPrefs.GetInt(name+"_level"));
 			PlayerPrefs.SetInt("_"+name+"_max", PlayerPrefs.GetInt(name+"_max"));
@@ -199,8 +199,8 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>{
 		}
 		PlayerPrefs.SetInt("_weapon", PlayerPrefs.GetInt("weapon"));
 		
-		Inventory.eInvItem[] values2 = (Inventory.eInvItem[]) Enum.GetValues(typeof(Inventory.eInvItem));
-		foreach( Inventory.eInvItem value in values2 ){
+		Inventory.eInvItem[] itemValues = (Inventory.eInvItem[]) Enum.GetValues(typeof(Inventory.eInvItem));
+		foreach( Inventory.eInvItem value in itemValues ){
 			PlayerPrefs.SetInt("_"+value+"_count", NUSingleton<Inventory>.Instance.GetCount(value));
 		}
 	}
@@ -212,8 +212,8 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>{
 		PlayerPrefs.SetInt("maxhealth", PlayerPrefs.GetInt("_maxhealth"));
 		PlayerPrefs.SetInt("health", PlayerPrefs.GetInt("_maxhealth"));
 		
-		Weapon.eWeapon[] values = (Weapon.eWeapon[]) Enum.GetValues(typeof(Weapon.eWeapon));
-		foreach( Weapon.eWeapon value in values ){
+		Weapon.eWeapon[] weaponValues = (Weapon.eWeapon[]) Enum.GetValues(typeof(Weapon.eWeapon));
+		foreach( Weapon.eWeapon value in weaponValues ){
 			string name = Enum.GetName(typeof(WorldObject.eWorldObj), value);
 			PlayerPrefs.SetInt(name+"_level", PlayerPrefs.GetInt("_"+name+"_level"));
 			PlayerPrefs.SetInt(name+"_max", PlayerPrefs.GetInt("_"+name+"_max"));
@@ -222,8 +222,8 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>{
 		PlayerPrefs.SetInt("weapon", PlayerPrefs.GetInt("_weapon"));
 		
 		NUSingleton<Inventory>.Instance.ClearItems();
-		Inventory.eInvItem[] values2 = (Inventory.eInvItem[]) Enum.GetValues(typeof(Inventory.eInvItem));
-		foreach( Inventory.eInvItem value in values2 ){
+		Inventory.eInvItem[] itemValues = (Inventory.eInvItem[]) Enum.GetValues(typeof(Inventory.eInvItem));
+		foreach( Inventory.eInvItem value in itemValues ){
 			NUSingleton<Inventory>.Instance.AddItem(value, PlayerPrefs.GetInt("_"+value+"_count"));
 		}
 	}
@@ -347,15 +347,15 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>{
 			m_Player.Configure( new Vector3(0,0,0) );
 			m_Player.SetWeapon( Weapon.eWeapon.WEAPON_MEATBALL );
 			
-			Room roomPrefab = FindObjectOfType<Room>();
+			Room room = FindObjectOfType<Room>();
 			
 			//Solo play for the levee!
-			if( roomPrefab ){
-				roomPrefab.SoloPlay();
+			if( room ){
+				room.SoloPlay();
 			}
 			
-			if( roomPrefab ){
-				roomPrefab.ActivateRoom(1,0); //Actiave slighlty closer for the first person!
+			if( room ){
+				room.ActivateRoom(1,0); //Actiave slighlty closer for the first person!
 			}
 			
 			NUSingletonMonoBehaviour<GameCamera>.Instance.DoCameraCut();
