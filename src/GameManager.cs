@@ -344,7 +344,7 @@ public class GameManager : NUSingletonMonoBehaviour<GameManager>{
 			
 			NUSingletonMonoBehaviour<PlayerInput>.Instance.Enable();
 		}else{
-			m_Player.Configure( new Vector3(0,0,0) );
+			m_Player.Configure( Vector3.zero );
 			m_Player.SetWeapon( Weapon.eWeapon.WEAPON_MEATBALL );
 			
 			Room room = FindObjectOfType<Room>();
