@@ -17,9 +17,9 @@ public class GameBootstrap : MonoBehaviour
 		m_hud = HUD.Instance;
 		m_camera = GameCamera.Instance;
 		
-		(m_game.gameObject as GameObject).SetActive(true);
-		(m_hud.gameObject as GameObject).SetActive(true);
-		(m_camera.gameObject as GameObject).SetActive(true);
+		m_game.gameObject.SetActive(true);
+		m_hud.gameObject.SetActive(true);
+		m_camera.gameObject.SetActive(true);
 	}
 
 	void Start()
