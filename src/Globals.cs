@@ -87,18 +87,18 @@ public class Globals : MonoBehaviour
   /// </summary>
   public static void MuteMusic(bool mute)
   {
-    Camera[] AllDeleteIes;
-    AllDeleteIes = GameObject.FindObjectsOfType<Camera>();
-    foreach (Camera tempCam in AllDeleteIes)
+    Camera[] cameras;
+    cameras = GameObject.FindObjectsOfType<Camera>();
+    foreach (Camera cam in cameras)
     {
-      AudioSource[] AllMater;
-      AllMater = (tempCam.gameObject.GetComponents<AudioSource>());
-      foreach (AudioSource tempSounds in AllMater)
+      AudioSource[] sources;
+      sources = (cam.gameObject.GetComponents<AudioSource>());
+      foreach (AudioSource source in sources)
       {
         if (mute)
-          tempSounds.volume = 0.0f;
+          source.volume = 0.0f;
         else
-          tempSounds.volume = 1.0f;
+          source.volume = 1.0f;
       }
 
     }
