@@ -87,12 +87,10 @@ public class Globals : MonoBehaviour
   /// </summary>
   public static void MuteMusic(bool mute)
   {
-    Camera[] cameras;
-    cameras = GameObject.FindObjectsOfType<Camera>();
+    Camera[] cameras = GameObject.FindObjectsOfType<Camera>();
     foreach (Camera cam in cameras)
     {
-      AudioSource[] sources;
-      sources = (cam.gameObject.GetComponents<AudioSource>());
+      AudioSource[] sources = cam.gameObject.GetComponents<AudioSource>();
       foreach (AudioSource source in sources)
       {
         if (mute)
