@@ -115,7 +115,7 @@ public class EnemyTypes : MonoBehaviour
 		// Add Brainmando
 		if( room > 0 ) {
 			// Once a new type appeared in this room, only types already met stay in the pool.
-			if( (bNewEnemyIntroduced == false) || bBrainmando ) {
+			if( !bNewEnemyIntroduced || bBrainmando ) {
 				switch( level ) {
 				case Pawn.ePawnElement.NONE:
 					AddOption( WorldObject.eWorldObj.OBJ_BRAINMANDO, 2 );
@@ -132,18 +132,18 @@ public class EnemyTypes : MonoBehaviour
 			}
 		}
 		if( room > 0 ) {
-			if( (bNewEnemyIntroduced == false) || bJarless ) {
+			if( !bNewEnemyIntroduced || bJarless ) {
 				AddOption( WorldObject.eWorldObj.OBJ_JARLESS_BRAINLING, 2 );
 			}
 		}
 		// Cheese and mines need room 2 or later and never appear in the final room.
 		if( room > 1 && !bFinalRoom ) {
-			if( (bNewEnemyIntroduced == false) || bCheese ) {
+			if( !bNewEnemyIntroduced || bCheese ) {
 				AddOption( WorldObject.eWorldObj.OBJ_BARKING_CHEESE, 2 );
 			}
 		}
 		if( room > 1 && !bFinalRoom ) {
-			if( (bNewEnemyIntroduced == false) || bMine ) {
+			if( !bNewEnemyIntroduced || bMine ) {
 				if( level == Pawn.ePawnElement.ROBOT ) {
 					AddOption( WorldObject.eWorldObj.OBJ_BRAIN_MINE, 4 );
 				}
@@ -181,19 +181,19 @@ public class EnemyTypes : MonoBehaviour
 		}
 		
 		// Marks a type as met and closes new introductions for the rest of this room.
-		if( selected == WorldObject.eWorldObj.OBJ_JARLESS_BRAINLING && bJarless == false ) {
+		if( selected == WorldObject.eWorldObj.OBJ_JARLESS_BRAINLING && !bJarless ) {
 			bNewEnemyIntroduced = true;
 			bJarless = true;
 		}
-		else if( (selected == WorldObject.eWorldObj.OBJ_BRAINMANDO || selected == WorldObject.eWorldObj.OBJ_FIRE_BRAINMANDO || selected == WorldObject.eWorldObj.OBJ_SEWER_BRAINMANDO) && bBrainmando == false ) {
+		else if( (selected == WorldObject.eWorldObj.OBJ_BRAINMANDO || selected == WorldObject.eWorldObj.OBJ_FIRE_BRAINMANDO || selected == WorldObject.eWorldObj.OBJ_SEWER_BRAINMANDO) && !bBrainmando ) {
 			bNewEnemyIntroduced = true;
 			bBrainmando = true;
 		}
-		else if( selected == WorldObject.eWorldObj.OBJ_BRAIN_MINE && bMine == false ) {
+		else if( selected == WorldObject.eWorldObj.OBJ_BRAIN_MINE && !bMine ) {
 			bNewEnemyIntroduced = true;
 			bMine = true;
 		}
-		else if( selected == WorldObject.eWorldObj.OBJ_BARKING_CHEESE && bCheese == false ) {
+		else if( selected == WorldObject.eWorldObj.OBJ_BARKING_CHEESE && !bCheese ) {
 			bNewEnemyIntroduced = true;
 			bCheese = true;
 		}
