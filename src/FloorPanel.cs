@@ -16,7 +16,6 @@ public class FloorPanel : MonoBehaviour {
 	ParticleSystem steamInstance;
 
 	void Awake () {
-		Animation animation = GetComponentInChildren<Animation>();
 		BoxCollider col = GetComponentInChildren<BoxCollider>();
 		// The collider stays off until the panel drops.
 		col.enabled = false;
