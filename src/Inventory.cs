@@ -162,9 +162,9 @@ public class Inventory : NUSingleton<Inventory>
     public string Log()
     {
         string fullLog = "Inventory Dump\n";
-        foreach(InvItem items in m_items.Values)
+        foreach(InvItem invItem in m_items.Values)
         {
-            fullLog += items + " : " + items.GetCount() + " : " + items.GetInvType() + "\n";
+            fullLog += invItem + " : " + invItem.GetCount() + " : " + invItem.GetInvType() + "\n";
         }
         return fullLog;
     }
@@ -182,10 +182,10 @@ public class Inventory : NUSingleton<Inventory>
     public int GetCount(eInvType type)
     {
         int totalCount = 0;
-        foreach (InvItem items in m_items.Values)
+        foreach (InvItem invItem in m_items.Values)
         {
-            if( items.GetInvType() == type)
-                totalCount += items.GetCount();
+            if( invItem.GetInvType() == type)
+                totalCount += invItem.GetCount();
         }
         return totalCount;
     }
