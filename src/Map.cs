@@ -125,7 +125,7 @@ public class Map : MonoBehaviour {
   public Vector2 GetPositionInRoom(Vector3 worldPos)
   {
     if (!IsLoaded())
-      return new Vector2(0.0f, 0.0f);
+      return Vector2.zero;
     Vector3 localPos = worldPos - m_rooms[m_currentRoom.x][m_currentRoom.y].sceneRoot.transform.position;
     return new Vector2(localPos.x / (ROOM_LENGTH * 0.5f), localPos.z / (ROOM_WIDTH * 0.5f));
   }
@@ -133,7 +133,7 @@ public class Map : MonoBehaviour {
   public Vector3 GetRoomPosition()
   {
     if (!IsLoaded())
-      return new Vector3(0.0f, 0.0f, 0.0f);
+      return Vector3.zero;
     return m_rooms[m_currentRoom.x][m_currentRoom.y].sceneRoot.transform.position;
   }
 
