@@ -55,21 +55,21 @@ public class Map : MonoBehaviour {
     navigation = m_rooms[m_currentRoom.x][m_currentRoom.y].sceneRoot.GetComponent<Room>().GetNavigation();
 
     // Cleanup all the rooms that are really far away to help drops
-    foreach (List<roomStruct> i in m_rooms)
+    foreach (List<roomStruct> column in m_rooms)
     {
-      foreach (roomStruct j in i)
+      foreach (roomStruct room in column)
       {
         // Keeps only the current room and its four orthogonal neighbours active; every other
         // loaded room is disabled.
-        if (new Vector2(j.x, j.y) == new Vector2(m_currentRoom.x, m_currentRoom.y) || new Vector2(j.x, j.y) == new Vector2(m_currentRoom.x, m_currentRoom.y + 1) || new Vector2(j.x, j.y) == new Vector2(m_currentRoom.x, m_currentRoom.y - 1) || new Vector2(j.x, j.y) == new Vector2(m_currentRoom.x + 1, m_currentRoom.y) || new Vector2(j.x, j.y) == new Vector2(m_currentRoom.x - 1, m_currentRoom.y))
+        if (new Vector2(room.x, room.y) == new Vector2(m_currentRoom.x, m_currentRoom.y) || new Vector2(room.x, room.y) == new Vector2(m_currentRoom.x, m_currentRoom.y + 1) || new Vector2(room.x, room.y) == new Vector2(m_currentRoom.x, m_currentRoom.y - 1) || new Vector2(room.x, room.y) == new Vector2(m_currentRoom.x + 1, m_currentRoom.y) || new Vector2(room.x, room.y) == new Vector2(m_currentRoom.x - 1, m_currentRoom.y))
         {
-          if(j.sceneRoot)
-            j.sceneRoot.SetActive(true);
+          if(room.sceneRoot)
+            room.sceneRoot.SetActive(true);
         }
         else
         {
-          if (j.sceneRoot)
-            j.sceneRoot.SetActive(false);
+          if (room.sceneRoot)
+            room.sceneRoot.SetActive(false);
         }
       }
     }
