@@ -406,7 +406,7 @@ public class MapCreator : NUSingletonMonoBehaviour<MapCreator> {
 
     Globals.IntVector2 lockRoom = postDepthRooms[UnityEngine.Random.Range(0, postDepthRooms.Count)];
 
-    // figure out which direction should contain the lock
+    // mark the key room
     pathDataStruct key = m_rooms[keyRoom.x][keyRoom.y];
     key.bKey = true;
     m_rooms[keyRoom.x][keyRoom.y] = key;
