@@ -176,28 +176,27 @@ public class Navigation : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Here col holds the row and row holds the column; each direction returns -1 past the grid
-	/// edge.
+	/// Each direction returns -1 past the grid edge.
 	/// </summary>
 	int GetAdjacent( int index, eDir dir ) {
-		int col = index/WIDTH;
-		int row = index%WIDTH;
+		int row = index/WIDTH;
+		int col = index%WIDTH;
 
 		switch( dir ) {
 		case eDir.UP:
-			if( col > 0 )
-				return (col-1)*WIDTH+row;
+			if( row > 0 )
+				return (row-1)*WIDTH+col;
 			return -1;
 		case eDir.DOWN:
-			if( col < (HEIGHT-1) )
-				return (col+1)*WIDTH+row;
+			if( row < (HEIGHT-1) )
+				return (row+1)*WIDTH+col;
 			return -1;
 		case eDir.LEFT:
-			if( row > 0 )
+			if( col > 0 )
 				return index-1;
 			return -1;
 		case eDir.RIGHT:
-			if( row < (WIDTH-1) )
+			if( col < (WIDTH-1) )
 				return index+1;
 			return -1;
 		default:
