@@ -116,9 +116,9 @@ public class Navigation : MonoBehaviour {
 		float shortest = -1.0f;
 		int index = 0;
 		for( int i=0; i<WIDTH*HEIGHT; ++i ) {
-			float temp = (m_grid[i].node.transform.position - worldPoint).sqrMagnitude;
-			if( shortest < 0.0f || (shortest > 0.0f && temp < shortest)) {
-				shortest = temp;
+			float sqrDistance = (m_grid[i].node.transform.position - worldPoint).sqrMagnitude;
+			if( shortest < 0.0f || (shortest > 0.0f && sqrDistance < shortest)) {
+				shortest = sqrDistance;
 				index = i;
 			}
 		}
@@ -159,15 +159,15 @@ public class Navigation : MonoBehaviour {
 		int row = index/WIDTH;
 		int column = index%WIDTH;
 
-		int tempRow = 0;
-		int tempCol = 0;
+		int nodeRow = 0;
+		int nodeColumn = 0;
 
 		for( int i=0; i<WIDTH*HEIGHT; ++i ) {
-			tempRow = i/WIDTH;
-			tempCol = i%WIDTH;
+			nodeRow = i/WIDTH;
+			nodeColumn = i%WIDTH;
 
 			navGrid node = m_grid[i];
-			node.cost = Mathf.Abs(column-tempCol) + Mathf.Abs(row-tempRow);
+			node.cost = Mathf.Abs(column-nodeColumn) + Mathf.Abs(row-nodeRow);
 			node.parentIndex = -1;
 			node.accumulatedCost = -1;
 
@@ -313,11 +313,11 @@ public class Navigation : MonoBehaviour {
 	/// </summary>
 	int GetSmallestCostIndex() {
 		int smallest = -1;
-		int compare = -1;
+		int smallestCost = -1;
 		foreach( int node in m_openList ) {
-			if( smallest == -1 || m_grid[node].accumulatedCost < compare ) {
+			if( smallest == -1 || m_grid[node].accumulatedCost < smallestCost ) {
 				smallest = node;
-				compare = m_grid[node].accumulatedCost;
+				smallestCost = m_grid[node].accumulatedCost;
 			}
 		}
 
