@@ -166,17 +166,17 @@ public class Pickup : WorldObject
     bool HitFloor() {
         Vector3 origin = new Vector3(m_origPos.x + m_offset.x * 3.14f, 20f, m_origPos.z + (m_offset.y * 3.14f));
         RaycastHit hit;
-        LayerMask mask = 294912;
+        LayerMask mask = (1 << Globals.LAYER_OBSTACLE) | (1 << Globals.LAYER_PICKUP);
         float dist = 25f;
         Physics.SphereCast(origin, 1f, new Vector3(0, -1f, 0), out hit, dist, mask);
-        // A wide sphere that meets layer 15 rejects the spot even if floor lies below, keeping a
-        // margin from it.
-        if (hit.collider != null && hit.collider.gameObject.layer == 15) {
+        // A wide sphere that meets the obstacle layer rejects the spot even if floor lies below,
+        // keeping a margin from it.
+        if (hit.collider != null && hit.collider.gameObject.layer == Globals.LAYER_OBSTACLE) {
             return false;
         }
         Physics.Raycast(origin, new Vector3(0, -1f, 0), out hit, dist, mask);
-        // Only a direct hit on layer 18 counts as floor.
-        if (hit.collider != null && hit.collider.gameObject.layer == 18) {
+        // Only a direct hit on the pickup layer counts as floor.
+        if (hit.collider != null && hit.collider.gameObject.layer == Globals.LAYER_PICKUP) {
             return true;
         }
 
