@@ -147,7 +147,7 @@ public class Pickup : WorldObject
         // travel.
         if (!hitFloor) {
             Debug.Log("Failed to find a good place to spawn for distance: ");
-            m_offset = new Vector2(0f, 0f);
+            m_offset = Vector2.zero;
         }
         
 
@@ -522,7 +522,7 @@ public class Pickup : WorldObject
             transform.localPosition = new Vector3(xSlide.Evaluate(m_slidePercent), ySlide.Evaluate(m_slidePercent), zSlide.Evaluate(m_slidePercent));
             float sine = Mathf.Sin(m_slidePercent * Mathf.PI) * m_dir;
             transform.localPosition = transform.localPosition + new Vector3(0f, sine * 50f, 0f);
-            transform.localScale = new Vector3(1f, 1f, 1f) * Scale.Evaluate(m_slidePercent);
+            transform.localScale = Vector3.one * Scale.Evaluate(m_slidePercent);
             if (m_slidePercent == 1f)
             {
                 m_state = AnimationState.Idle;
