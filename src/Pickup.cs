@@ -103,8 +103,7 @@ public class Pickup : WorldObject
     {
         // The pickup type value is cast straight to eWorldObj, so each ePickupType value must
         // match its world object id.
-        Pickup ret = (Pickup)WorldObject.Create((eWorldObj)pickup);
-        return ret;
+        return (Pickup)WorldObject.Create((eWorldObj)pickup);
     }
 
     
@@ -301,8 +300,7 @@ public class Pickup : WorldObject
 	                // never during a room change.
 	                if (!NUSingletonMonoBehaviour<GameManager>.Instance.WeaponSeen((eWorldObj)pickupItem) && !NUSingletonMonoBehaviour<GameManager>.Instance.IsDoingRoomTransition())
 	                {
-						Vector3 target = NUSingletonMonoBehaviour<GameCamera>.Instance.DoFocusCamera(2f, player.gameObject, 1.5f, 3f);
-                        target = new Vector3(target.x, 0f, target.z);
+						NUSingletonMonoBehaviour<GameCamera>.Instance.DoFocusCamera(2f, player.gameObject, 1.5f, 3f);
 	                    PlayerWeapon pw = (PlayerWeapon)player.GetWeapon();
 	                    if (pw.NewWeaponSound != string.Empty)
 	                    {
