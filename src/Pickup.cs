@@ -113,7 +113,7 @@ public class Pickup : WorldObject
         // so viewport offsets map to HUD units. For example, a 16:9 screen with a 4:3 HUD gives
         // scale 1.333 on the width only.
         float pickupAspect = NUSingletonMonoBehaviour<HUD>.Instance.HUDWidthHeight().x / NUSingletonMonoBehaviour<HUD>.Instance.HUDWidthHeight().y;
-        float actualAspect = (float)Screen.width / (float)Screen.height;
+        float actualAspect = (float)Screen.width / Screen.height;
         float scale = actualAspect / pickupAspect;
         screenSize = new Vector2(NUSingletonMonoBehaviour<HUD>.Instance.HUDWidthHeight().x * scale, NUSingletonMonoBehaviour<HUD>.Instance.HUDWidthHeight().y);
         StartCoroutine("Spawn");
@@ -131,11 +131,11 @@ public class Pickup : WorldObject
         Vector2 inRoom = NUSingletonMonoBehaviour<GameManager>.Instance.GetMap().GetPositionInRoom(m_origPos);
 
         while (!hitFloor && count < 20) {
-            float explodeDist = UnityEngine.Random.Range(explodeDistMin, explodeDistMax);
+            float explodeDist = Random.Range(explodeDistMin, explodeDistMax);
             // A random sign of plus or minus one, minus the position in the room scaled by the
             // throw distance, biases the landing spot back toward the room centre.
-            m_offset.x = (UnityEngine.Random.Range(0,2)*2-1) - inRoom.x * explodeDist;
-            m_offset.y = (UnityEngine.Random.Range(0,2)*2-1) - inRoom.y * explodeDist; 
+            m_offset.x = (Random.Range(0,2)*2-1) - inRoom.x * explodeDist;
+            m_offset.y = (Random.Range(0,2)*2-1) - inRoom.y * explodeDist; 
 
             hitFloor = HitFloor();
             ++count;
@@ -427,7 +427,7 @@ public class Pickup : WorldObject
         transform.localPosition = new Vector3((viewLocation.x - .5f) * screenSize.x, (viewLocation.y - .5f) * screenSize.y, 0f);
         transform.localScale = new Vector3(40f, 40f, 40f);
         m_pickupLocation = transform.localPosition;
-        NGUITools.SetLayer(this.gameObject, LayerMask.NameToLayer("HUD"));
+        NGUITools.SetLayer(gameObject, LayerMask.NameToLayer("HUD"));
             m_slidePercent = 0f;
             m_state = AnimationState.SlideToLocation;
 
