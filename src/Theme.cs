@@ -245,16 +245,16 @@ public class Theme : NUSingletonMonoBehaviour<Theme>
 
 	public Obstacle GetObstacle()
 	{
-		List<string> decos = m_Obstacles[m_Theme];
+		List<string> obstacles = m_Obstacles[m_Theme];
 
-		if (decos.Count <= 0)
+		if (obstacles.Count <= 0)
 		{
 			return null;
 		}
 
-		int rnd = Random.Range(0, decos.Count);
+		int rnd = Random.Range(0, obstacles.Count);
 
-		GameObject child = (GameObject)GameObject.Instantiate(Resources.Load(decos[rnd]));
+		GameObject child = (GameObject)GameObject.Instantiate(Resources.Load(obstacles[rnd]));
 
 		// Returns null if the prefab has no Obstacle component; the spawned object is still left
 		// in the scene.
@@ -266,16 +266,16 @@ public class Theme : NUSingletonMonoBehaviour<Theme>
 	/// </summary>
 	public string GetRoom()
 	{
-		List<string> decos = m_Rooms[m_Theme];
+		List<string> rooms = m_Rooms[m_Theme];
 
-		if (decos.Count <= 0)
+		if (rooms.Count <= 0)
 		{
 			return null;
 		}
 
-		int rnd = Random.Range(0, decos.Count);
+		int rnd = Random.Range(0, rooms.Count);
 
-		return decos[rnd];
+		return rooms[rnd];
 	}
 
 	public string GetBossRoom()
