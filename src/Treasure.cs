@@ -70,10 +70,10 @@ public class Treasure : MonoBehaviour
 		var treasures = (eTreasure[])System.Enum.GetValues(typeof(eTreasure));
 		int count = 0;
 
-		foreach (eTreasure Item in treasures)
+		foreach (eTreasure treasure in treasures)
 		{
 			// Only the presence of the key counts; its stored value is ignored.
-			if (PlayerPrefs.HasKey(Item.ToString()))
+			if (PlayerPrefs.HasKey(treasure.ToString()))
 			{
 				count ++;
 			}
