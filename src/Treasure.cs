@@ -57,12 +57,7 @@ public class Treasure : MonoBehaviour
 	/// </summary>
 	public static bool CanSpawn()
 	{
-	    if (TreasureCount() == System.Enum.GetValues(typeof(eTreasure)).Length)
-        {
-			return false;
-	    }
-		
-		return true;
+		return TreasureCount() != System.Enum.GetValues(typeof(eTreasure)).Length;
 	}
 
 	public static int TreasureCount()
