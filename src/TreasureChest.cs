@@ -33,12 +33,7 @@ public class TreasureChest : WorldObject
 	/// </summary>
 	bool AlreadyExists(Pickup.ePickupItem inv)
 	{
-		if (NUSingleton<Inventory>.Instance.HasItem((Inventory.eInvItem)inv) || m_player.GetWeapon().GetWorldObjectType() == (WorldObject.eWorldObj)inv)
-		{
-			return true;
-		}
-		
-        return false;
+		return NUSingleton<Inventory>.Instance.HasItem((Inventory.eInvItem)inv) || m_player.GetWeapon().GetWorldObjectType() == (WorldObject.eWorldObj)inv;
 	}
 	struct weaponData
 	{
