@@ -300,7 +300,7 @@ public class TreasureChest : WorldObject
 	{
 		if (m_bUsed)
 		{
-			Animator anim = base.GetComponentInChildren<Animator>();
+			Animator anim = GetComponentInChildren<Animator>();
 			
 			anim.SetTrigger("Opened");
 		}
@@ -365,7 +365,7 @@ public class TreasureChest : WorldObject
 			NUSingletonMonoBehaviour<SoundManager>.Instance.Play("Audio/sfxTreasureChest");
 		}
 		
-		Animator anim = base.GetComponentInChildren<Animator>();
+		Animator anim = GetComponentInChildren<Animator>();
 		
 		anim.SetTrigger("Open");
 
