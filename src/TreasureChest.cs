@@ -380,9 +380,9 @@ public class TreasureChest : WorldObject
 	/// </summary>
 	IEnumerator SpawnPickups(List<Pickup.ePickupType> pickupList)
 	{
-		foreach (Pickup.ePickupType Item in m_pickupList)
+		foreach (Pickup.ePickupType pickupType in m_pickupList)
 		{
-			Pickup pickup = Pickup.Create(Item);
+			Pickup pickup = Pickup.Create(pickupType);
 
 			pickup.transform.parent = gameObject.transform;
 			pickup.transform.position = transform.position;
