@@ -73,7 +73,7 @@ public class Navigation : MonoBehaviour {
 
 	public Vector2 GetDimensions()
 	{
-		return new Vector2( (float)WIDTH, (float)HEIGHT );
+		return new Vector2( WIDTH, HEIGHT );
 	}
 	
 	// Mutators
