@@ -55,21 +55,21 @@ public class Map : MonoBehaviour {
     navigation = m_rooms[m_currentRoom.x][m_currentRoom.y].sceneRoot.GetComponent<Room>().GetNavigation();
 
     // Cleanup all the rooms that are really far away to help drops
-    foreach (List<roomStruct> i in m_rooms)
+    foreach (List<roomStruct> column in m_rooms)
     {
-      foreach (roomStruct j in i)
+      foreach (roomStruct room in column)
       {
         // Keeps only the current room and its four orthogonal neighbours active; every other
         // loaded room is disabled.
-        if (new Vector2(j.x, j.y) == new Vector2(m_currentRoom.x, m_currentRoom.y) || new Vector2(j.x, j.y) == new Vector2(m_currentRoom.x, m_currentRoom.y + 1) || new Vector2(j.x, j.y) == new Vector2(m_currentRoom.x, m_currentRoom.y - 1) || new Vector2(j.x, j.y) == new Vector2(m_currentRoom.x + 1, m_currentRoom.y) || new Vector2(j.x, j.y) == new Vector2(m_currentRoom.x - 1, m_currentRoom.y))
+        if (new Vector2(room.x, room.y) == new Vector2(m_currentRoom.x, m_currentRoom.y) || new Vector2(room.x, room.y) == new Vector2(m_currentRoom.x, m_currentRoom.y + 1) || new Vector2(room.x, room.y) == new Vector2(m_currentRoom.x, m_currentRoom.y - 1) || new Vector2(room.x, room.y) == new Vector2(m_currentRoom.x + 1, m_currentRoom.y) || new Vector2(room.x, room.y) == new Vector2(m_currentRoom.x - 1, m_currentRoom.y))
         {
-          if(j.sceneRoot)
-            j.sceneRoot.SetActive(true);
+          if(room.sceneRoot)
+            room.sceneRoot.SetActive(true);
         }
         else
         {
-          if (j.sceneRoot)
-            j.sceneRoot.SetActive(false);
+          if (room.sceneRoot)
+            room.sceneRoot.SetActive(false);
         }
       }
     }
@@ -125,7 +125,7 @@ public class Map : MonoBehaviour {
   public Vector2 GetPositionInRoom(Vector3 worldPos)
   {
     if (!IsLoaded())
-      return new Vector2(0.0f, 0.0f);
+      return Vector2.zero;
     Vector3 localPos = worldPos - m_rooms[m_currentRoom.x][m_currentRoom.y].sceneRoot.transform.position;
     return new Vector2(localPos.x / (ROOM_LENGTH * 0.5f), localPos.z / (ROOM_WIDTH * 0.5f));
   }
@@ -133,7 +133,7 @@ public class Map : MonoBehaviour {
   public Vector3 GetRoomPosition()
   {
     if (!IsLoaded())
-      return new Vector3(0.0f, 0.0f, 0.0f);
+      return Vector3.zero;
     return m_rooms[m_currentRoom.x][m_currentRoom.y].sceneRoot.transform.position;
   }
 

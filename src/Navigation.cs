@@ -73,7 +73,7 @@ public class Navigation : MonoBehaviour {
 
 	public Vector2 GetDimensions()
 	{
-		return new Vector2( (float)WIDTH, (float)HEIGHT );
+		return new Vector2( WIDTH, HEIGHT );
 	}
 	
 	// Mutators
@@ -116,9 +116,9 @@ public class Navigation : MonoBehaviour {
 		float shortest = -1.0f;
 		int index = 0;
 		for( int i=0; i<WIDTH*HEIGHT; ++i ) {
-			float temp = (m_grid[i].node.transform.position - worldPoint).sqrMagnitude;
-			if( shortest < 0.0f || (shortest > 0.0f && temp < shortest)) {
-				shortest = temp;
+			float sqrDistance = (m_grid[i].node.transform.position - worldPoint).sqrMagnitude;
+			if( shortest < 0.0f || (shortest > 0.0f && sqrDistance < shortest)) {
+				shortest = sqrDistance;
 				index = i;
 			}
 		}
@@ -159,15 +159,15 @@ public class Navigation : MonoBehaviour {
 		int row = index/WIDTH;
 		int column = index%WIDTH;
 
-		int tempRow = 0;
-		int tempCol = 0;
+		int nodeRow = 0;
+		int nodeColumn = 0;
 
 		for( int i=0; i<WIDTH*HEIGHT; ++i ) {
-			tempRow = i/WIDTH;
-			tempCol = i%WIDTH;
+			nodeRow = i/WIDTH;
+			nodeColumn = i%WIDTH;
 
 			navGrid node = m_grid[i];
-			node.cost = Mathf.Abs(column-tempCol) + Mathf.Abs(row-tempRow);
+			node.cost = Mathf.Abs(column-nodeColumn) + Mathf.Abs(row-nodeRow);
 			node.parentIndex = -1;
 			node.accumulatedCost = -1;
 
@@ -176,28 +176,27 @@ public class Navigation : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Here col holds the row and row holds the column; each direction returns -1 past the grid
-	/// edge.
+	/// Each direction returns -1 past the grid edge.
 	/// </summary>
 	int GetAdjacent( int index, eDir dir ) {
-		int col = index/WIDTH;
-		int row = index%WIDTH;
+		int row = index/WIDTH;
+		int col = index%WIDTH;
 
 		switch( dir ) {
 		case eDir.UP:
-			if( col > 0 )
-				return (col-1)*WIDTH+row;
+			if( row > 0 )
+				return (row-1)*WIDTH+col;
 			return -1;
 		case eDir.DOWN:
-			if( col < (HEIGHT-1) )
-				return (col+1)*WIDTH+row;
+			if( row < (HEIGHT-1) )
+				return (row+1)*WIDTH+col;
 			return -1;
 		case eDir.LEFT:
-			if( row > 0 )
+			if( col > 0 )
 				return index-1;
 			return -1;
 		case eDir.RIGHT:
-			if( row < (WIDTH-1) )
+			if( col < (WIDTH-1) )
 				return index+1;
 			return -1;
 		default:
@@ -314,11 +313,11 @@ public class Navigation : MonoBehaviour {
 	/// </summary>
 	int GetSmallestCostIndex() {
 		int smallest = -1;
-		int compare = -1;
+		int smallestCost = -1;
 		foreach( int node in m_openList ) {
-			if( smallest == -1 || m_grid[node].accumulatedCost < compare ) {
+			if( smallest == -1 || m_grid[node].accumulatedCost < smallestCost ) {
 				smallest = node;
-				compare = m_grid[node].accumulatedCost;
+				smallestCost = m_grid[node].accumulatedCost;
 			}
 		}
 

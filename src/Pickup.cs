@@ -103,8 +103,7 @@ public class Pickup : WorldObject
     {
         // The pickup type value is cast straight to eWorldObj, so each ePickupType value must
         // match its world object id.
-        Pickup ret = (Pickup)WorldObject.Create((eWorldObj)pickup);
-        return ret;
+        return (Pickup)WorldObject.Create((eWorldObj)pickup);
     }
 
     
@@ -114,7 +113,7 @@ public class Pickup : WorldObject
         // so viewport offsets map to HUD units. For example, a 16:9 screen with a 4:3 HUD gives
         // scale 1.333 on the width only.
         float pickupAspect = NUSingletonMonoBehaviour<HUD>.Instance.HUDWidthHeight().x / NUSingletonMonoBehaviour<HUD>.Instance.HUDWidthHeight().y;
-        float actualAspect = (float)Screen.width / (float)Screen.height;
+        float actualAspect = (float)Screen.width / Screen.height;
         float scale = actualAspect / pickupAspect;
         screenSize = new Vector2(NUSingletonMonoBehaviour<HUD>.Instance.HUDWidthHeight().x * scale, NUSingletonMonoBehaviour<HUD>.Instance.HUDWidthHeight().y);
         StartCoroutine("Spawn");
@@ -132,11 +131,11 @@ public class Pickup : WorldObject
         Vector2 inRoom = NUSingletonMonoBehaviour<GameManager>.Instance.GetMap().GetPositionInRoom(m_origPos);
 
         while (!hitFloor && count < 20) {
-            float explodeDist = UnityEngine.Random.Range(explodeDistMin, explodeDistMax);
+            float explodeDist = Random.Range(explodeDistMin, explodeDistMax);
             // A random sign of plus or minus one, minus the position in the room scaled by the
             // throw distance, biases the landing spot back toward the room centre.
-            m_offset.x = (UnityEngine.Random.Range(0,2)*2-1) - inRoom.x * explodeDist;
-            m_offset.y = (UnityEngine.Random.Range(0,2)*2-1) - inRoom.y * explodeDist; 
+            m_offset.x = (Random.Range(0,2)*2-1) - inRoom.x * explodeDist;
+            m_offset.y = (Random.Range(0,2)*2-1) - inRoom.y * explodeDist; 
 
             hitFloor = HitFloor();
             ++count;
@@ -147,7 +146,7 @@ public class Pickup : WorldObject
         // travel.
         if (!hitFloor) {
             Debug.Log("Failed to find a good place to spawn for distance: ");
-            m_offset = new Vector2(0f, 0f);
+            m_offset = Vector2.zero;
         }
         
 
@@ -166,17 +165,17 @@ public class Pickup : WorldObject
     bool HitFloor() {
         Vector3 origin = new Vector3(m_origPos.x + m_offset.x * 3.14f, 20f, m_origPos.z + (m_offset.y * 3.14f));
         RaycastHit hit;
-        LayerMask mask = 294912;
+        LayerMask mask = (1 << Globals.LAYER_OBSTACLE) | (1 << Globals.LAYER_PICKUP);
         float dist = 25f;
         Physics.SphereCast(origin, 1f, new Vector3(0, -1f, 0), out hit, dist, mask);
-        // A wide sphere that meets layer 15 rejects the spot even if floor lies below, keeping a
-        // margin from it.
-        if (hit.collider != null && hit.collider.gameObject.layer == 15) {
+        // A wide sphere that meets the obstacle layer rejects the spot even if floor lies below,
+        // keeping a margin from it.
+        if (hit.collider != null && hit.collider.gameObject.layer == Globals.LAYER_OBSTACLE) {
             return false;
         }
         Physics.Raycast(origin, new Vector3(0, -1f, 0), out hit, dist, mask);
-        // Only a direct hit on layer 18 counts as floor.
-        if (hit.collider != null && hit.collider.gameObject.layer == 18) {
+        // Only a direct hit on the pickup layer counts as floor.
+        if (hit.collider != null && hit.collider.gameObject.layer == Globals.LAYER_PICKUP) {
             return true;
         }
 
@@ -301,8 +300,7 @@ public class Pickup : WorldObject
 	                // never during a room change.
 	                if (!NUSingletonMonoBehaviour<GameManager>.Instance.WeaponSeen((eWorldObj)pickupItem) && !NUSingletonMonoBehaviour<GameManager>.Instance.IsDoingRoomTransition())
 	                {
-						Vector3 target = NUSingletonMonoBehaviour<GameCamera>.Instance.DoFocusCamera(2f, player.gameObject, 1.5f, 3f);
-                        target = new Vector3(target.x, 0f, target.z);
+						NUSingletonMonoBehaviour<GameCamera>.Instance.DoFocusCamera(2f, player.gameObject, 1.5f, 3f);
 	                    PlayerWeapon pw = (PlayerWeapon)player.GetWeapon();
 	                    if (pw.NewWeaponSound != string.Empty)
 	                    {
@@ -429,7 +427,7 @@ public class Pickup : WorldObject
         transform.localPosition = new Vector3((viewLocation.x - .5f) * screenSize.x, (viewLocation.y - .5f) * screenSize.y, 0f);
         transform.localScale = new Vector3(40f, 40f, 40f);
         m_pickupLocation = transform.localPosition;
-        NGUITools.SetLayer(this.gameObject, LayerMask.NameToLayer("HUD"));
+        NGUITools.SetLayer(gameObject, LayerMask.NameToLayer("HUD"));
             m_slidePercent = 0f;
             m_state = AnimationState.SlideToLocation;
 
@@ -522,7 +520,7 @@ public class Pickup : WorldObject
             transform.localPosition = new Vector3(xSlide.Evaluate(m_slidePercent), ySlide.Evaluate(m_slidePercent), zSlide.Evaluate(m_slidePercent));
             float sine = Mathf.Sin(m_slidePercent * Mathf.PI) * m_dir;
             transform.localPosition = transform.localPosition + new Vector3(0f, sine * 50f, 0f);
-            transform.localScale = new Vector3(1f, 1f, 1f) * Scale.Evaluate(m_slidePercent);
+            transform.localScale = Vector3.one * Scale.Evaluate(m_slidePercent);
             if (m_slidePercent == 1f)
             {
                 m_state = AnimationState.Idle;

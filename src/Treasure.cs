@@ -57,12 +57,7 @@ public class Treasure : MonoBehaviour
 	/// </summary>
 	public static bool CanSpawn()
 	{
-	    if (TreasureCount() == System.Enum.GetValues(typeof(eTreasure)).Length)
-        {
-			return false;
-	    }
-		
-		return true;
+		return TreasureCount() != System.Enum.GetValues(typeof(eTreasure)).Length;
 	}
 
 	public static int TreasureCount()
@@ -70,10 +65,10 @@ public class Treasure : MonoBehaviour
 		var treasures = (eTreasure[])System.Enum.GetValues(typeof(eTreasure));
 		int count = 0;
 
-		foreach (eTreasure Item in treasures)
+		foreach (eTreasure treasure in treasures)
 		{
 			// Only the presence of the key counts; its stored value is ignored.
-			if (PlayerPrefs.HasKey(Item.ToString()))
+			if (PlayerPrefs.HasKey(treasure.ToString()))
 			{
 				count ++;
 			}

@@ -33,12 +33,7 @@ public class TreasureChest : WorldObject
 	/// </summary>
 	bool AlreadyExists(Pickup.ePickupItem inv)
 	{
-		if (NUSingleton<Inventory>.Instance.HasItem((Inventory.eInvItem)inv) || m_player.GetWeapon().GetWorldObjectType() == (WorldObject.eWorldObj)inv)
-		{
-			return true;
-		}
-		
-        return false;
+		return NUSingleton<Inventory>.Instance.HasItem((Inventory.eInvItem)inv) || m_player.GetWeapon().GetWorldObjectType() == (WorldObject.eWorldObj)inv;
 	}
 	struct weaponData
 	{
@@ -305,7 +300,7 @@ public class TreasureChest : WorldObject
 	{
 		if (m_bUsed)
 		{
-			Animator anim = base.GetComponentInChildren<Animator>();
+			Animator anim = GetComponentInChildren<Animator>();
 			
 			anim.SetTrigger("Opened");
 		}
@@ -370,7 +365,7 @@ public class TreasureChest : WorldObject
 			NUSingletonMonoBehaviour<SoundManager>.Instance.Play("Audio/sfxTreasureChest");
 		}
 		
-		Animator anim = base.GetComponentInChildren<Animator>();
+		Animator anim = GetComponentInChildren<Animator>();
 		
 		anim.SetTrigger("Open");
 
@@ -385,9 +380,9 @@ public class TreasureChest : WorldObject
 	/// </summary>
 	IEnumerator SpawnPickups(List<Pickup.ePickupType> pickupList)
 	{
-		foreach (Pickup.ePickupType Item in m_pickupList)
+		foreach (Pickup.ePickupType pickupType in m_pickupList)
 		{
-			Pickup pickup = Pickup.Create(Item);
+			Pickup pickup = Pickup.Create(pickupType);
 
 			pickup.transform.parent = gameObject.transform;
 			pickup.transform.position = transform.position;

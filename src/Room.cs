@@ -21,7 +21,7 @@ public class Room : MonoBehaviour
 	private bool m_bComplete;
 	private int m_iSpawnRequirement;
 	private int m_iConcurrentLimit;
-	private bool m_iInitialSpawnComplete;
+	private bool m_bInitialSpawnComplete;
 	private float m_fSpawnDelay;
 	private bool m_bHasPlayerStart;
 	private bool m_bHasPlayerEnd;
@@ -286,7 +286,7 @@ public class Room : MonoBehaviour
 					}
 				}
 				
-				if ( bIsViable == true )
+				if ( bIsViable )
 				{
 					//Panel is viable
 					m_floorPanels.Add( panel );
@@ -312,8 +312,7 @@ public class Room : MonoBehaviour
 		//Generate obstacles
 		while ( iObstaclesGenerated < requiredObstacles && tries > 0 )
 		{
-			Vector2 randomPoint;
-			randomPoint = new Vector2();
+			Vector2 randomPoint = new Vector2();
 			
 			// Int Range excludes the max, so x is 1 to 5 and y is 1 to 3, which keeps the outer
 			// ring of the grid clear.
@@ -326,7 +325,7 @@ public class Room : MonoBehaviour
 			}
 			
 			int iRandomIndex = navigation.GridToIndex( randomPoint );
-			if ( navigation.IsUsable( iRandomIndex ) == false )
+			if ( !navigation.IsUsable( iRandomIndex ) )
 			{
 				--tries;
 				continue;
@@ -342,12 +341,12 @@ public class Room : MonoBehaviour
 			Obstacle ob = Theme.Instance.GetObstacle();
 			ob.transform.position = newPosition;
 			ob.transform.parent = gameObject.transform;
-			ob.transform.Rotate( new Vector3( 0.0f, 1.0f, 0.0f ), Random.Range( 0, 360 ) );
+			ob.transform.Rotate( Vector3.up, Random.Range( 0, 360 ) );
 			ob.Configure( randomPoint );
 
 			// Marks the cell unusable so later placement, spawn and treasure checks skip it.
 			navigation.SetUsable( randomPoint, false );
-			if ( m_badSpots.Exists(  (int x) => {return x == iRandomIndex;}  ) == false )
+			if ( !m_badSpots.Exists(  (int x) => {return x == iRandomIndex;}  ) )
 			{
 				m_badSpots.Add( iRandomIndex );
 			}
@@ -411,7 +410,7 @@ public class Room : MonoBehaviour
 		Invoke( "PlayLockSound", 1.4f );
 		
 		//Figure out how many enemies this room will spawn.
-		m_iSpawnRequirement = ( Challenge.GetNumberOfEnemies( level, m_iRoomCount ) );
+		m_iSpawnRequirement = Challenge.GetNumberOfEnemies( level, m_iRoomCount );
 		
 		//Snap on All the Obstacles so they don't pop in
 		foreach( Obstacle ob in GetComponentsInChildren<Obstacle>() )
@@ -420,7 +419,7 @@ public class Room : MonoBehaviour
 		}
 		
 		//Turn on pew valve steam sound effects
-		foreach ( SewersPipeSteam pSteam in this.GetComponentsInChildren<SewersPipeSteam>() )
+		foreach ( SewersPipeSteam pSteam in GetComponentsInChildren<SewersPipeSteam>() )
 		{
 			pSteam.enabled = true;
 		}
@@ -459,7 +458,7 @@ public class Room : MonoBehaviour
 			RoomComplete();
 		}
 		
-		if ( ( m_bComplete == true ) || m_bForceComplete || m_bMurderComplete )
+		if ( m_bComplete || m_bForceComplete || m_bMurderComplete )
 		{
 			return;
 		}
@@ -478,11 +477,7 @@ public class Room : MonoBehaviour
 
 		if ( m_fSpawnDelay <= 0.0f )
 		{
-			bool boss = false;
-			if(m_bHasPlayerEnd && !m_bSpawnedBoss)
-			{
-				boss = true;
-			}
+			bool boss = m_bHasPlayerEnd && !m_bSpawnedBoss;
 			//Keep spawning enemies until you've spawned your requirement subject to the limit
 			if ( m_iTotalSpawned < m_iSpawnRequirement && m_iTotalActive < m_iConcurrentLimit )
 			{
@@ -494,7 +489,7 @@ public class Room : MonoBehaviour
 				{
 					m_fSpawnDelay = 4.0f;
 				}
-				else if ( m_iInitialSpawnComplete == false )
+				else if ( !m_bInitialSpawnComplete )
 				{ 
 					m_fSpawnDelay = 1.8f;
 				}
@@ -507,7 +502,7 @@ public class Room : MonoBehaviour
 				// example 3 of 3, after which the slower level delay applies.
 				if ( m_iTotalSpawned == m_iConcurrentLimit && m_iConcurrentLimit > 0 )
 				{
-					m_iInitialSpawnComplete = true;
+					m_bInitialSpawnComplete = true;
 				}
 			}
 			else
@@ -624,7 +619,7 @@ public class Room : MonoBehaviour
 			Destroy( pr.gameObject );
 		}
 		
-		foreach ( SewersPipeSteam pSteam in this.GetComponentsInChildren<SewersPipeSteam>() )
+		foreach ( SewersPipeSteam pSteam in GetComponentsInChildren<SewersPipeSteam>() )
 		{
 			pSteam.enabled = false;
 		}
@@ -663,8 +658,7 @@ public class Room : MonoBehaviour
 		
 		//Pick a random spot that's not blocked
 		bool bFoundPlace = false;
-		Vector2 vSpawn;
-		vSpawn = new Vector2();
+		Vector2 vSpawn = new Vector2();
 		
 		// Retries random interior cells until a usable one is found. If no interior cell is
 		// usable, this never ends.
@@ -801,11 +795,11 @@ public class Room : MonoBehaviour
 		while( iRandomSpawnIndex == -1 && counter > 0 )
 		{
 			iRandomSpawnIndex = Random.Range( 0, m_spawnPoints.Count );
-			if( IsWithin( m_spawnPoints[ iRandomSpawnIndex ].GetNavIndex(), GetPlayerNavIndex(), 2 ) == true )
+			if( IsWithin( m_spawnPoints[ iRandomSpawnIndex ].GetNavIndex(), GetPlayerNavIndex(), 2 ) )
 			{
 				iRandomSpawnIndex = -1;
 			}
-			else if ( NUSingletonMonoBehaviour<GameManager>.Instance.GetMap().navigation.IsUsable( m_spawnPoints[ iRandomSpawnIndex ].GetNavIndex() ) == false )
+			else if ( !NUSingletonMonoBehaviour<GameManager>.Instance.GetMap().navigation.IsUsable( m_spawnPoints[ iRandomSpawnIndex ].GetNavIndex() ) )
 			{
 				iRandomSpawnIndex = -1;
 			}
