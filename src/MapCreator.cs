@@ -90,7 +90,7 @@ public class MapCreator : NUSingletonMonoBehaviour<MapCreator> {
               newRoom.bWestExit = true;
             }
           }
-          mapObject.GetComponent<Map>().SetRoom(newRoom);
+          map.SetRoom(newRoom);
         }
       }
     }
@@ -99,9 +99,9 @@ public class MapCreator : NUSingletonMonoBehaviour<MapCreator> {
     m_rooms.Clear();
 
     // Load up the rooms
-    mapObject.GetComponent<Map>().LoadRooms();
+    map.LoadRooms();
 
-    return mapObject.GetComponent<Map>();
+    return map;
   }
 
   void CalculatePaths()

@@ -167,13 +167,13 @@ public class Pickup : WorldObject
         RaycastHit hit;
         LayerMask mask = (1 << Globals.LAYER_OBSTACLE) | (1 << Globals.LAYER_PICKUP);
         float dist = 25f;
-        Physics.SphereCast(origin, 1f, new Vector3(0, -1f, 0), out hit, dist, mask);
+        Physics.SphereCast(origin, 1f, Vector3.down, out hit, dist, mask);
         // A wide sphere that meets the obstacle layer rejects the spot even if floor lies below,
         // keeping a margin from it.
         if (hit.collider != null && hit.collider.gameObject.layer == Globals.LAYER_OBSTACLE) {
             return false;
         }
-        Physics.Raycast(origin, new Vector3(0, -1f, 0), out hit, dist, mask);
+        Physics.Raycast(origin, Vector3.down, out hit, dist, mask);
         // Only a direct hit on the pickup layer counts as floor.
         if (hit.collider != null && hit.collider.gameObject.layer == Globals.LAYER_PICKUP) {
             return true;
